@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static BattleScene;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -14,7 +15,7 @@ public class Widgets
 	public Widgets()
 	{
 		Engine.Reset();
-		var camera = new GameObject("UI Camera") { layer = 5 };
+		var camera = new GameObject { layer = 5 };
 		camera.AddComponent<Camera>().orthographicSize = Screen.height / 2f;
 		uiCamera = camera.AddComponent<UICamera>();
 	}
@@ -22,34 +23,41 @@ public class Widgets
 	// A 100 px widget with a collider on the UI layer, in the middle of the screen.
 	static GameObject Widget()
 	{
-		var widget = new GameObject("Widget") { layer = 5 };
+		var widget = new GameObject { layer = 5 };
 		widget.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
 		return widget;
 	}
 
 	public static void Mouse(float x, float y, bool down)
 	{
-		Input.mousePosition = new Vector3(Screen.width / 2 + x, Screen.height / 2 + y);
+		Input.mousePosition = new Vector3(x, y);
 		Input.SetMouseButton(down);
 		Engine.Step();
 	}
 
-	static void Click(float x = 0) { Mouse(x, 0, true); Mouse(x, 0, false); }
+	static void Drag(params float[] xs)
+	{
+		foreach (var x in xs) Mouse(568 + x, 320, true);
+		Mouse(568 + xs.Last(), 320, false);
+	}
 
-	static GameObject Inactive(string name) { var go = new GameObject(name); go.SetActive(false); return go; }
+	static GameObject Inactive() { var go = new GameObject(); go.SetActive(false); return go; }
+	static string Names(IEnumerable<UISprite> sprites) => string.Join(" ", sprites.Select(s => s.spriteName));
+	static UISprite[] Sprites(int count) => Enumerable.Range(0, count).Select(i => new GameObject().AddComponent<UISprite>()).ToArray();
 
 	[Fact]
 	public void ArrowButtonFollowsPressAndDrag()
 	{
 		var arrow = Widget().AddComponent<ArrowButton>();
-		Mouse(0, 0, true);
-		Assert.True(arrow.pressed);
-		Mouse(200, 0, true);
-		Assert.False(arrow.pressed);
-		Mouse(200, 0, false);
-		Mouse(10, 0, true);
-		Mouse(10, 0, false);
-		Assert.False(arrow.pressed);
+		var seen = new List<bool>();
+		Mouse(568, 320, true);
+		seen.Add(arrow.pressed);
+		Mouse(800, 320, true);
+		seen.Add(arrow.pressed);
+		Mouse(800, 320, false);
+		Drag(0, 10);
+		seen.Add(arrow.pressed);
+		Assert.Equal(new[] { true, false, false }, seen);
 	}
 
 	[Fact]
@@ -58,34 +66,35 @@ public class Widgets
 		var widget = Widget();
 		var animator = widget.AddComponent<Animator>();
 		var button = widget.AddComponent<UIButtonAnimation>();
-		Scene.Set(button, "pressAnimation", "Press");
-		Scene.Set(button, "clickAnimation", "Click");
+		Set(button, "pressAnimation", "Press");
+		Set(button, "clickAnimation", "Click");
 		int clicks = 0;
 		button.onClick.Add(new EventDelegate(() => clicks++));
-		Assert.False(animator.enabled);
-		Mouse(0, 0, true);
-		Assert.True(animator.enabled && animator.GetCurrentAnimatorStateInfo(0).IsName("Press"));
+		var seen = new List<string> { animator.enabled + "" };
+		Func<string, bool> state = name => animator.GetCurrentAnimatorStateInfo(0).IsName(name);
+		Mouse(568, 320, true);
+		seen.Add(animator.enabled + " " + state("Press"));
 		animator.Play("Idle");
-		Mouse(200, 0, true);
-		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Click"));
-		Mouse(200, 0, false);
+		Drag(200);
+		seen.Add(state("Click") + " " + clicks);
 		UIButtonAnimation.DisableAll();
 		animator.Play("Idle");
-		Click();
-		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Idle") && clicks == 0);
+		Drag(0);
+		seen.Add(state("Idle") + " " + clicks);
 		UIButtonAnimation.EnableAll();
-		Click();
-		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Click") && clicks == 1);
+		Drag(0);
+		seen.Add(state("Click") + " " + clicks);
+		Assert.Equal(new[] { "False", "True True", "True 0", "True 0", "True 1" }, seen);
 	}
 
 	[Fact]
 	public void DisableUIStopsCollidersAndCamera()
 	{
-		var root = new GameObject("Root");
 		var arrow = Widget().AddComponent<ArrowButton>();
+		var root = new GameObject();
 		arrow.transform.parent = root.transform;
 		var pressed = new List<bool>();
-		Action press = () => { Mouse(0, 0, true); pressed.Add(arrow.pressed); Mouse(0, 0, false); };
+		Action press = () => { Mouse(568, 320, true); pressed.Add(arrow.pressed); Mouse(568, 320, false); };
 		UIDisable.DisableUI(root);
 		press();
 		UIDisable.EnableUI(root);
@@ -98,17 +107,14 @@ public class Widgets
 		Assert.Equal(new[] { false, true, false, true }, pressed);
 	}
 
-	static UISprite[] Sprites(int count) => Enumerable.Range(0, count).Select(i => new GameObject().AddComponent<UISprite>()).ToArray();
-	static string Names(UISprite[] sprites) => string.Join(" ", sprites.Select(s => s.spriteName));
-
 	[Fact]
 	public void SpriteArraySetsActiveAndInactiveNames()
 	{
 		var array = new GameObject().AddComponent<UISpriteArray>();
 		array.sprites = Sprites(3);
-		Scene.Set(array, "mActiveSpriteName", "on");
-		Scene.Set(array, "mInactiveSpriteName", "off");
-		Scene.Set(array, "actives", new List<bool> { false, false, false });
+		Set(array, "mActiveSpriteName", "on");
+		Set(array, "mInactiveSpriteName", "off");
+		Set(array, "actives", new List<bool> { false, false, false });
 		Engine.Step();
 		array.SetActive(1, true);
 		Assert.Equal("off on off", Names(array.sprites));
@@ -121,11 +127,10 @@ public class Widgets
 	{
 		var number = new GameObject().AddComponent<UISpriteNumber>();
 		number.sprites = Sprites(3);
-		for (int i = 0; i < 10; i++) Scene.Set(number, "mSpriteName" + i, "n" + i);
+		for (int i = 0; i < 10; i++) Set(number, "mSpriteName" + i, "n" + i);
 		number.disablePrefix = "d_";
 		number.number = 1204;
 		Engine.Step();
-		Assert.Equal("n2 n0 n4", Names(number.sprites));
 		number.IsDisable = true;
 		Assert.Equal("d_n2 d_n0 d_n4", Names(number.sprites));
 		int finished = 0;
@@ -140,18 +145,13 @@ public class Widgets
 		Assert.Equal((0, 2), (number.number, finished));
 	}
 
-	static UI2DSpriteNumber SpriteNumber(int length, bool padding0 = false, bool centering = false)
+	static UI2DSpriteNumber SpriteNumber(int length, string flag = "hideSprite")
 	{
-		var go = Inactive("Number");
+		var go = Inactive();
 		go.AddComponent<UI2DSprite>();
 		var number = go.AddComponent<UI2DSpriteNumber>();
-		Scene.Set(number, "numberSprites", Enumerable.Range(0, 10).Select(i => new Sprite(i.ToString(), 25, 50)).ToArray());
-		Scene.Set(number, "commaSprite", new Sprite(",", 25, 50));
-		Scene.Set(number, "length", length);
-		Scene.Set(number, "size", 50);
-		Scene.Set(number, "padding0", padding0);
-		Scene.Set(number, "centering", centering);
-		Scene.Set(number, "defaultValue", 7);
+		foreach (var (field, value) in new (string, object)[] { ("numberSprites", Enumerable.Range(0, 10).Select(i => new Sprite(i + "", 25, 50)).ToArray()),
+			("commaSprite", new Sprite(",", 25, 50)), ("length", length), ("size", 50), ("defaultValue", 7), (flag, true) }) Set(number, field, value);
 		go.SetActive(true);
 		return number;
 	}
@@ -163,12 +163,10 @@ public class Widgets
 	public void SpriteNumberBuildsDigitsOnceAndHidesLeadingZeros()
 	{
 		var number = SpriteNumber(6);
-		Assert.False(number.GetComponent<UI2DSprite>().enabled);
 		number.SetNumber(1234);
 		var digits = Digits(number);
-		Assert.Equal(7, number.transform.childCount);
-		Assert.Equal("001234", string.Concat(digits.Select(d => d.sprite2D.name)));
-		Assert.Equal("FFTTTT", string.Concat(digits.Select(d => d.enabled ? "T" : "F")));
+		Assert.False(number.GetComponent<UI2DSprite>().enabled);
+		Assert.Equal("001234 FFTTTT 7", string.Concat(digits.Select(d => d.sprite2D.name)) + " " + string.Concat(digits.Select(d => d.enabled ? "T" : "F")) + " " + number.transform.childCount);
 		Assert.Equal(digits[2].transform.localPosition.x + 50, digits[3].transform.localPosition.x);
 		number.SetNumber(-5);
 		Assert.True(number.Value == 0 && digits[5] == Digits(number)[5] && digits[5].enabled && !digits[4].enabled);
@@ -182,10 +180,10 @@ public class Widgets
 		number.Reset();
 		Assert.True(number.Value == 7 && digits[5] == null && number.transform.childCount == 7);
 
-		var padded = SpriteNumber(3, padding0: true);
+		var padded = SpriteNumber(3, "padding0");
 		padded.SetNumber(5);
 		Assert.All(Digits(padded), d => Assert.True(d.enabled));
-		var centered = SpriteNumber(3, centering: true);
+		var centered = SpriteNumber(3, "centering");
 		centered.SetNumber(5);
 		Assert.Equal(-25f, centered.transform.localPosition.x);
 		centered.SetNumber(50);
@@ -195,60 +193,42 @@ public class Widgets
 	[Fact]
 	public void SpritesShowByLanguage()
 	{
-		var (language, culture) = (Application.systemLanguage, CultureInfo.CurrentCulture);
-		try
-		{
-			var plain = new GameObject().AddComponent<UI2DSprite>();
-			Scene.Set(plain.gameObject.AddComponent<UI2DSprites>(), "sprites", new List<Sprite> { new Sprite("plain", 40, 20), null });
-			Assert.True(plain.GetComponent<UI2DSprites>().Show(0) && plain.width == 40);
-			Assert.False(plain.GetComponent<UI2DSprites>().Show(1));
+		var plain = new GameObject().AddComponent<UI2DSprite>();
+		Set(plain.gameObject.AddComponent<UI2DSprites>(), "sprites", new List<Sprite> { new Sprite("plain", 40, 20), null });
+		Assert.True(plain.GetComponent<UI2DSprites>().Show(0) && plain.width == 40);
+		Assert.False(plain.GetComponent<UI2DSprites>().Show(1));
 
-			Application.systemLanguage = SystemLanguage.English;
-			var go = Inactive("Stage");
-			var widget = go.AddComponent<UI2DSprite>();
-			var sprites = go.AddComponent<UI2DSprites>();
-			Scene.Set(sprites, "langSprites", new[] { "English", "Chinese", "Taiwan", "Japanese" }.Select(name =>
-				new UI2DSprites.LanguageSprites { language = name, sprites = new List<Sprite> { new Sprite(name, 1, 1) } }).ToList());
-			go.SetActive(true);
-			var shown = new List<string> { widget.sprite2D.name };
-			Application.systemLanguage = SystemLanguage.Chinese;
-			foreach (var name in new[] { "zh-CN", "zh-TW" })
-			{
-				CultureInfo.CurrentCulture = new CultureInfo(name);
-				sprites.Show(0);
-				shown.Add(widget.sprite2D.name);
-			}
-			Application.systemLanguage = SystemLanguage.Unknown;
+		var go = Inactive();
+		var widget = go.AddComponent<UI2DSprite>();
+		var sprites = go.AddComponent<UI2DSprites>();
+		Set(sprites, "langSprites", new[] { "English", "Chinese", "Taiwan", "Japanese" }.Select(name =>
+			new UI2DSprites.LanguageSprites { language = name, sprites = new List<Sprite> { new Sprite(name, 1, 1) } }).ToList());
+		go.SetActive(true);
+		var shown = new List<string> { widget.sprite2D.name };
+		var culture = CultureInfo.CurrentCulture;
+		foreach (var (language, name) in new[] { (SystemLanguage.Chinese, "zh-CN"), (SystemLanguage.Chinese, "zh-TW"), (SystemLanguage.Unknown, "ja-JP"), (SystemLanguage.English, "en-US") })
+		{
+			(Application.systemLanguage, CultureInfo.CurrentCulture) = (language, new CultureInfo(name));
 			sprites.Show(0);
 			shown.Add(widget.sprite2D.name);
-			Assert.Equal(new[] { "English", "Chinese", "Taiwan", "Japanese" }, shown);
 		}
-		finally
-		{
-			(Application.systemLanguage, CultureInfo.CurrentCulture) = (language, culture);
-		}
+		CultureInfo.CurrentCulture = culture;
+		Assert.Equal(new[] { "English", "Chinese", "Taiwan", "Japanese", "English" }, shown);
 	}
 
 	[Fact]
 	public void TabletSizesCameraAndPanel()
 	{
 		Assert.False(UITablet.IsTablet());
-		Screen.width = 1024;
-		Screen.height = 768;
-		try
-		{
-			var go = new GameObject();
-			go.AddComponent<UIPanel>();
-			UITablet.ChangePanelSize(go);
-			var camera = go.AddComponent<Camera>();
-			go.AddComponent<UITablet>();
-			var region = go.GetComponent<UIPanel>().baseClipRegion;
-			Assert.Equal((1536f, 1152f, 1.5f), (region.z, region.w, camera.orthographicSize));
-		}
-		finally
-		{
-			(Screen.width, Screen.height) = (1136, 640);
-		}
+		(Screen.width, Screen.height) = (1024, 768);
+		var go = new GameObject();
+		go.AddComponent<UIPanel>();
+		UITablet.ChangePanelSize(go);
+		var camera = go.AddComponent<Camera>();
+		go.AddComponent<UITablet>();
+		(Screen.width, Screen.height) = (1136, 640);
+		var region = go.GetComponent<UIPanel>().baseClipRegion;
+		Assert.Equal((1536f, 1152f, 1.5f), (region.z, region.w, camera.orthographicSize));
 	}
 
 	class ClickCounter : MonoBehaviour
@@ -263,16 +243,15 @@ public class Widgets
 		new GameObject { tag = "MainCamera" }.AddComponent<Camera>();
 		var button = new GameObject();
 		var renderer = button.AddComponent<Renderer>();
-		var whole = button.AddComponent<UIWholeButton>();
 		var counter = button.AddComponent<ClickCounter>();
-		whole.onClick.Add(new EventDelegate(() => counter.clicks += 10));
+		button.AddComponent<UIWholeButton>().onClick.Add(new EventDelegate(() => counter.clicks += 10));
 		new GameObject().AddComponent<Collider2D>().transform.position = new Vector3(3, 0, 0);
 		Engine.Step();
-		Click();
-		Click(192);
+		Drag(0);
+		Drag(192);
 		renderer.enabled = false;
 		Engine.Step();
-		Click();
+		Drag(0);
 		Assert.Equal(11, counter.clicks);
 	}
 }

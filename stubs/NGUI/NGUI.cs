@@ -23,7 +23,6 @@ public class UIWidget : MonoBehaviour
 
 	public virtual void MakePixelPerfect() { }
 
-	/// <summary>Bottom-left, top-left, top-right, bottom-right, around the pivot.</summary>
 	public Vector3[] localCorners
 	{
 		get
@@ -101,8 +100,6 @@ public class UIButton : MonoBehaviour
 	}
 }
 
-/// <summary>Sends the mouse events to the collider under the pointer, on this camera's layer:
-/// OnPress(true/false), OnClick, OnDragStart, OnDragOut, OnDragOver and OnDragEnd.</summary>
 public class UICamera : MonoBehaviour
 {
 	public bool useMouse = true, useTouch = true, useKeyboard = true, useController = true;

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
 
-		/// <summary>Setting the parent keeps the world position and rotation.</summary>
 		public Transform parent
 		{
 			get { return mParent; }
@@ -74,7 +73,6 @@ namespace UnityEngine
 		public Vector3 center;
 		public Vector3 size = Vector3.one;
 
-		/// <summary>The world box around the rotated and scaled collider.</summary>
 		internal void GetBox(out Vector3 min, out Vector3 max)
 		{
 			min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
@@ -82,8 +80,8 @@ namespace UnityEngine
 			for (int i = 0; i < 8; i++)
 			{
 				var corner = transform.TransformPoint(center + Vector3.Scale(size, new Vector3((i & 1) - 0.5f, (i >> 1 & 1) - 0.5f, (i >> 2) - 0.5f)));
-				min = new Vector3(Math.Min(min.x, corner.x), Math.Min(min.y, corner.y), Math.Min(min.z, corner.z));
-				max = new Vector3(Math.Max(max.x, corner.x), Math.Max(max.y, corner.y), Math.Max(max.z, corner.z));
+				min = Vector3.Min(min, corner);
+				max = Vector3.Max(max, corner);
 			}
 		}
 
@@ -114,8 +112,6 @@ namespace UnityEngine
 			else sIgnored.Remove(key);
 		}
 
-		/// <summary>Moves the rigidbodies by their velocity, then sends OnTriggerEnter to both colliders
-		/// of each pair whose boxes start to overlap, where at least one has a rigidbody.</summary>
 		internal static void Simulate()
 		{
 			foreach (var body in Engine.Components<Rigidbody>(false))
@@ -150,10 +146,7 @@ namespace UnityEngine
 				float near = 0f, far = maxDistance;
 				for (int axis = 0; axis < 3 && near <= far; axis++)
 				{
-					float o = axis == 0 ? ray.origin.x : axis == 1 ? ray.origin.y : ray.origin.z;
-					float d = axis == 0 ? ray.direction.x : axis == 1 ? ray.direction.y : ray.direction.z;
-					float lo = axis == 0 ? min.x : axis == 1 ? min.y : min.z;
-					float hi = axis == 0 ? max.x : axis == 1 ? max.y : max.z;
+					float o = ray.origin[axis], d = ray.direction[axis], lo = min[axis], hi = max[axis];
 					if (Math.Abs(d) < 1e-6f)
 					{
 						if (o < lo || o > hi) far = -1f;
@@ -182,7 +175,6 @@ namespace UnityEngine
 	{
 		static List<string> sLayers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
 
-		/// <summary>Unity's built-in layers; a user layer gets the next number from 8 the first time it is named.</summary>
 		public static int NameToLayer(string layerName)
 		{
 			if (!sLayers.Contains(layerName)) sLayers.Add(layerName);
@@ -190,7 +182,6 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>An orthographic camera: its view is orthographicSize high each way from its position.</summary>
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
@@ -225,8 +216,6 @@ namespace UnityEngine
 		public Vector2 mainTextureScale = new Vector2(1f, 1f);
 	}
 
-	/// <summary>Plays named states; each state lasts stateLength seconds. A trigger plays the state of
-	/// the same name.</summary>
 	public class Animator : Behaviour
 	{
 		public float stateLength = 1f;
@@ -271,7 +260,6 @@ namespace UnityEngine
 		public void Play() { isPlaying = clip != null; }
 	}
 
-	/// <summary>A sprite of the given size in pixels, at 100 pixels to the unit.</summary>
 	public class Sprite : Object
 	{
 		public Rect rect;

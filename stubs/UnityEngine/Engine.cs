@@ -2,13 +2,10 @@
 // time, input, screen, log, resources and the other engine statics that src/ calls.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 
 namespace UnityEngine
 {
-	/// <summary>Unity's player loop: Start, FixedUpdate, physics, Update, coroutines and invokes,
-	/// renderer visibility, then the destroys that are due. Every frame is one fixed step.</summary>
 	public static class Engine
 	{
 		internal static int sSuspend;
@@ -75,7 +72,6 @@ namespace UnityEngine
 			return found;
 		}
 
-		/// <summary>Destroys every object and clears the clock, input and queues: a fresh, empty scene.</summary>
 		public static void Reset()
 		{
 			foreach (var g in GameObject.sObjects.ToArray()) Object.DestroyImmediate(g);
@@ -103,7 +99,6 @@ namespace UnityEngine
 
 	public enum KeyCode { None, Escape, LeftArrow, RightArrow, Space, Return }
 
-	/// <summary>The input state, set by the host (or a test) before a frame is stepped.</summary>
 	public static class Input
 	{
 		static bool sButton, sButtonDown, sButtonUp;
@@ -158,19 +153,8 @@ namespace UnityEngine
 	{
 		public static Action<string, string, LogType> logMessageReceived;
 
-		/// <summary>From the current culture, as the device's language setting would be.</summary>
-		public static SystemLanguage systemLanguage = FromCulture(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
-
-		static SystemLanguage FromCulture(string language)
-		{
-			switch (language)
-			{
-				case "zh": return SystemLanguage.Chinese;
-				case "en": return SystemLanguage.English;
-				case "ja": return SystemLanguage.Japanese;
-				default: return SystemLanguage.Unknown;
-			}
-		}
+		// The device's language.
+		public static SystemLanguage systemLanguage = SystemLanguage.English;
 	}
 
 	public static class Random
@@ -181,8 +165,6 @@ namespace UnityEngine
 		public static float Range(float min, float max) => min + (float)sRandom.NextDouble() * (max - min);
 	}
 
-	/// <summary>The game's art is not part of this project: a path loads a blank placeholder (an empty
-	/// prefab or a silent clip), the same one each time.</summary>
 	public static class Resources
 	{
 		internal static Dictionary<string, Object> sLoaded = new Dictionary<string, Object>();

@@ -28,8 +28,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		/// <summary>Copies a GameObject with its children and components; serialized fields that point
-		/// into the copied hierarchy are re-pointed at the copy. Awake and OnEnable run before it returns.</summary>
 		public static Object Instantiate(Object original)
 		{
 			var source = original as GameObject ?? ((Component)original).gameObject;
@@ -95,7 +93,6 @@ namespace UnityEngine
 			return copy;
 		}
 
-		/// <summary>Destroys at the end of the frame, or once the delay has passed.</summary>
 		public static void Destroy(Object obj, float delay = 0f)
 		{
 			if ((object)obj != null) Engine.sDestroyQueue.Add(Tuple.Create(obj, Time.time + delay));
@@ -148,7 +145,6 @@ namespace UnityEngine
 			Attach(transform);
 		}
 
-		/// <summary>A prefab asset: it and its children stay out of the scene until instantiated.</summary>
 		public static GameObject CreatePrefab(string name)
 		{
 			return new GameObject(name) { mIsPrefab = true };
@@ -223,8 +219,6 @@ namespace UnityEngine
 			SendMessage(methodName, null, options);
 		}
 
-		/// <summary>Calls the method, private ones too, on every MonoBehaviour here; the value goes to a
-		/// method that takes one parameter.</summary>
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			if (!activeInHierarchy) return;
@@ -268,7 +262,6 @@ namespace UnityEngine
 		static Dictionary<Tuple<Type, string>, MethodInfo> sMethods = new Dictionary<Tuple<Type, string>, MethodInfo>();
 		internal bool mAwoken, mOn, mStarted;
 
-		/// <summary>Awake the first time the object is active, then OnEnable/OnDisable as it turns on and off.</summary>
 		internal override void Refresh()
 		{
 			if (Engine.sSuspend > 0 || mDestroyed) return;

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A Bomber's blast: it stays where it is made, until its animation or particles end.
+/// </summary>
+public class Blast : Shot
+{
+	public override void Initialize(Dictionary<string, object> args)
+	{
+	}
+}

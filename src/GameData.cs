@@ -1,0 +1,10 @@
+/// <summary>
+/// What the session keeps across battles.
+/// </summary>
+public class GameData
+{
+	public static readonly GameData Instance = new GameData();
+
+	public int battleCount;
+	public int remainJudgeCountForDrop = UnityEngine.Random.Range(0, 50);
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+
+public class Player : MonoBehaviour
+{
+	[SerializeField]
+	private float speed = 4f;
+	[HideInInspector]
+	public int id;
+	[HideInInspector]
+	public bool isMine;
+	private UserWeapon mWeapon;
+	private bool mIsRightHand;
+	private float mTimeCount;
+
+	/// <summary>
+	/// Seconds of fever left, counting down.
+	/// </summary>
+	public float FeverTime { get; set; }
+
+	public int ID()
+	{
+		return id;
+	}
+
+	private void Start()
+	{
+		mWeapon = new UserWeapon(this);
+		mWeapon.Weapon = GetComponentInChildren<Weapon>();
+	}
+
+	/// <summary>
+	/// This client's player moves with the pad and fires; a remote player's avatar only follows ModifyPlayerState.
+	/// </summary>
+	private void Update()
+	{
+		FeverTime = Mathf.Max(0f, FeverTime - Time.deltaTime);
+		if (!isMine) {
+			return;
+		}
+		var frames = BattleUI.Instance.padKeyPressingFrames();
+		float direction = (frames[PadKey.Right] > 0 ? 1f : 0f) - (frames[PadKey.Left] > 0 ? 1f : 0f);
+		rigidbody.velocity = new Vector3(direction * speed, 0f, 0f);
+		// Fires each frame it can, alternating hands with each attack.
+		mTimeCount += Time.deltaTime;
+		mWeapon.Update(Time.deltaTime);
+		int remain = mWeapon.RemainAttackCount;
+		mWeapon.TryAttack(1f, transform.position, mTimeCount, mIsRightHand, rigidbody.velocity.x);
+		if (mWeapon.RemainAttackCount != remain) {
+			mIsRightHand = !mIsRightHand;
+		}
+	}
+}
