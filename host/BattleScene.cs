@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -16,17 +15,12 @@ public class BattleScene
 	public UI2DSprite progressBar;
 	public Weapon weapon;
 
-	/// <summary>
-	/// What the editor does for a scene: sets a serialized field, private ones too.
-	/// </summary>
+	// What the editor does for a scene: sets a serialized field, private ones too.
 	public static void Set(object target, string field, object value)
 	{
-		for (var t = target.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return; }
-		}
-		throw new System.MissingFieldException(target.GetType().Name, field);
+		var t = target.GetType();
+		while (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null) t = t.BaseType;
+		t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 	}
 
 	static T With<T>(GameObject go, params object[] fields) where T : Component, new()

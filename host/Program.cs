@@ -2,10 +2,8 @@ using System;
 using GameKit;
 using UnityEngine;
 
-// The start: builds the battle scene, activates BattleController with the stage, then steps frames on
-// the input lines. A number runs that many frames; a key name (Escape) holds that key down for one
-// frame; "mouse X Y" moves the pointer, "mouse X Y down" or "up" also presses or releases its button.
-// A status line is printed every second of play, and the result when the result or ending opens.
+// The start: builds the battle scene, activates BattleController with the stage, then steps frames
+// on the input lines that the README describes.
 int stage = args.Length > 0 ? int.Parse(args[0]) : 0;
 var scene = BattleScene.Build();
 Locator.SharedInstance.ActivateController<BattleController>(new BattleParameter(Stage.Load(stage)));

@@ -15,16 +15,12 @@ public class Enemy : MonoBehaviour
 	[HideInInspector]
 	public ItemType? item;
 
-	/// <summary>
-	/// The type's hp times the stage's boost.
-	/// </summary>
+	// The type's hp times the stage's boost.
 	public int HP {
 		get { return (int)(hp * Battle.Instance.Stage.EnemyHPBoost); }
 	}
 
-	/// <summary>
-	/// Moves down; crossing the defense line costs it life and removes the enemy.
-	/// </summary>
+	// Moves down; crossing the defense line costs it life and removes the enemy.
 	private void Update()
 	{
 		transform.Translate(0f, -speed * Time.deltaTime, 0f);

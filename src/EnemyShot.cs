@@ -11,9 +11,7 @@ public class EnemyShot : MonoBehaviour
 	[HideInInspector]
 	public int attack;
 
-	/// <summary>
-	/// Moves along its direction, which turns by the angular velocity about z.
-	/// </summary>
+	// Moves along its direction, which turns by the angular velocity about z.
 	private void Update()
 	{
 		transform.position += direction * Time.deltaTime;

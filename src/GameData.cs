@@ -1,6 +1,4 @@
-/// <summary>
-/// What the session keeps across battles.
-/// </summary>
+// What the session keeps across battles.
 public class GameData
 {
 	public static readonly GameData Instance = new GameData();

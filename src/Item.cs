@@ -16,9 +16,7 @@ public class Item : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// This client's player takes it; a fever item starts the player's fever and judges a drop.
-	/// </summary>
+	// This client's player takes it; a fever item starts the player's fever and judges a drop.
 	private void OnTriggerEnter(Collider col)
 	{
 		Player player = col.GetComponent<Player>();

@@ -17,9 +17,7 @@ public class Pad : MonoBehaviour
 		mPressingFrames[PadKey.Right] = right.pressed ? mPressingFrames[PadKey.Right] + 1 : 0;
 	}
 
-	/// <summary>
-	/// For each key, the frames its button has been held; 0 while it is up.
-	/// </summary>
+	// For each key, the frames its button has been held; 0 while it is up.
 	public Dictionary<PadKey, int> GetPressingFrames()
 	{
 		return mPressingFrames;

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using ExitGames.Client.Photon;
 using UnityEngine;
 
-/// <summary>
-/// Wraps PhotonNetwork: the connection, the room, its properties and the RPCs between clients.
-/// </summary>
+// Wraps PhotonNetwork: the connection, the room, its properties and the RPCs between clients.
 public class PhotonManager : MonoBehaviour
 {
 	private Queue<object[]> mReceived = new Queue<object[]>();
@@ -14,9 +12,7 @@ public class PhotonManager : MonoBehaviour
 
 	public static PhotonManager Instance { get; private set; }
 
-	/// <summary>
-	/// Set by a failure callback, until the next TryConnect.
-	/// </summary>
+	// Set by a failure callback, until the next TryConnect.
 	public bool IsError { get; private set; }
 
 	private void Awake()
@@ -53,9 +49,7 @@ public class PhotonManager : MonoBehaviour
 		return PhotonNetwork.insideLobby;
 	}
 
-	/// <summary>
-	/// The room's properties are listed in the lobby, so JoinRandomRoom can match them.
-	/// </summary>
+	// The room's properties are listed in the lobby, so JoinRandomRoom can match them.
 	public void CreateRoom(Dictionary<string, object> properties, int maxPlayers)
 	{
 		PhotonNetwork.CreateRoom(null, new RoomOptions() {
@@ -65,9 +59,7 @@ public class PhotonManager : MonoBehaviour
 		});
 	}
 
-	/// <summary>
-	/// Joins a random room with the properties; after that many failed tries it creates one.
-	/// </summary>
+	// Joins a random room with the properties; after that many failed tries it creates one.
 	public void TryJoinRoom(Dictionary<string, object> properties, int maxPlayers, int tries)
 	{
 		mJoinProperties = properties;
@@ -95,9 +87,7 @@ public class PhotonManager : MonoBehaviour
 		IsError = true;
 	}
 
-	/// <summary>
-	/// Sends {(int)command, args...} to the other players.
-	/// </summary>
+	// Sends {(int)command, args...} to the other players.
 	public void serveRPC(SyncCommand command, params object[] args)
 	{
 		object[] content = new object[args.Length + 1];
@@ -111,9 +101,7 @@ public class PhotonManager : MonoBehaviour
 		PhotonNetwork.RaiseEvent(0, content, true, new RaiseEventOptions() { TargetActors = new int[] { player.ID } });
 	}
 
-	/// <summary>
-	/// The next content received, or null.
-	/// </summary>
+	// The next content received, or null.
 	public object[] receiveRPC()
 	{
 		return mReceived.Count > 0 ? mReceived.Dequeue() : null;
@@ -124,9 +112,7 @@ public class PhotonManager : MonoBehaviour
 		return PhotonNetwork.inRoom ? PhotonNetwork.room.customProperties : new Hashtable();
 	}
 
-	/// <summary>
-	/// Removes the battle's properties; those listed in the lobby stay, so the room can still be found.
-	/// </summary>
+	// Removes the battle's properties; those listed in the lobby stay, so the room can still be found.
 	public void ClearRoomCustomProperties()
 	{
 		Hashtable cleared = new Hashtable();

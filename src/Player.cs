@@ -12,9 +12,7 @@ public class Player : MonoBehaviour
 	private bool mIsRightHand;
 	private float mTimeCount;
 
-	/// <summary>
-	/// Seconds of fever left, counting down.
-	/// </summary>
+	// Seconds of fever left, counting down.
 	public float FeverTime { get; set; }
 
 	public int ID()
@@ -28,9 +26,7 @@ public class Player : MonoBehaviour
 		mWeapon.Weapon = GetComponentInChildren<Weapon>();
 	}
 
-	/// <summary>
-	/// This client's player moves with the pad and fires; a remote player's avatar only follows ModifyPlayerState.
-	/// </summary>
+	// This client's player moves with the pad and fires; a remote player's avatar only follows ModifyPlayerState.
 	private void Update()
 	{
 		FeverTime = Mathf.Max(0f, FeverTime - Time.deltaTime);

@@ -3,9 +3,7 @@ using System.Collections;
 using GameKit;
 using UnityEngine;
 
-/// <summary>
-/// Shows a BattleResultParameter's figures, and owns the background handed over with it.
-/// </summary>
+// Shows a BattleResultParameter's figures, and owns the background handed over with it.
 public abstract class ResultController : SceneController
 {
 	[SerializeField]
@@ -25,9 +23,7 @@ public abstract class ResultController : SceneController
 		StartCoroutine(appearNextFrame(completion));
 	}
 
-	/// <summary>
-	/// Waits a frame, so the battle has handed the background over before it disappears.
-	/// </summary>
+	// Waits a frame, so the battle has handed the background over before it disappears.
 	private IEnumerator appearNextFrame(Action<bool> completion)
 	{
 		yield return null;

@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// A stage of the table below: its target score, its enemies' hp boost and the waves it sends.
-/// </summary>
+// A stage of the table below: its target score, its enemies' hp boost and the waves it sends.
 public class Stage
 {
 	public class WaveEnemy

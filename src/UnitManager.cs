@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Keeps the units by id and creates them from the prefabs the scene gives it.
-/// </summary>
+// Keeps the units by id and creates them from the prefabs the scene gives it.
 public class UnitManager : MonoBehaviour
 {
 	[SerializeField]
@@ -53,9 +51,7 @@ public class UnitManager : MonoBehaviour
 		return unit;
 	}
 
-	/// <summary>
-	/// A new unit id, unique among the clients: this player's id and a count.
-	/// </summary>
+	// A new unit id, unique among the clients: this player's id and a count.
 	public string NewId()
 	{
 		return PhotonNetwork.player.ID + "-" + (++mIdCount);
@@ -96,9 +92,7 @@ public class UnitManager : MonoBehaviour
 		return mPlayers.TryGetValue(id, out player) && player != null ? player.gameObject : null;
 	}
 
-	/// <summary>
-	/// Moves a remote player's avatar, creating it when it is new.
-	/// </summary>
+	// Moves a remote player's avatar, creating it when it is new.
 	public void ModifyPlayerState(int id, Vector3 position, Vector3 velocity)
 	{
 		if (FindPlayer(id) == null) {
@@ -109,9 +103,7 @@ public class UnitManager : MonoBehaviour
 		mPlayers[id].rigidbody.velocity = velocity;
 	}
 
-	/// <summary>
-	/// A null id makes this client's shot: it gets a new id and is sent to the others.
-	/// </summary>
+	// A null id makes this client's shot: it gets a new id and is sent to the others.
 	public void CreateShot(string id, ShotType type, Vector3 position, int attack, Dictionary<string, object> args, bool playSound)
 	{
 		bool isMine = id == null;
@@ -136,9 +128,7 @@ public class UnitManager : MonoBehaviour
 		DestroyUnit<Shot>(id, sync, SyncCommand.DestroyShot);
 	}
 
-	/// <summary>
-	/// args: "x" where it comes down, and "item" that it drops, if any.
-	/// </summary>
+	// args: "x" where it comes down, and "item" that it drops, if any.
 	public void CreateEnemy(string id, EnemyType type, Dictionary<string, object> args)
 	{
 		Vector3 position = new Vector3(Convert.ToSingle(args["x"]), GameConsts.EnemySpawnY, 0f);
@@ -175,9 +165,7 @@ public class UnitManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// state: the enemy's position.
-	/// </summary>
+	// state: the enemy's position.
 	public void ModifyEnemyState(string id, bool sync, object[] state)
 	{
 		Enemy enemy = Find<Enemy>(id);
@@ -220,9 +208,7 @@ public class UnitManager : MonoBehaviour
 		DestroyUnit<Item>(id, sync, SyncCommand.DestroyItem);
 	}
 
-	/// <summary>
-	/// An effect plays for a second.
-	/// </summary>
+	// An effect plays for a second.
 	public void CreateEffect(EffectType type, Vector3 position, bool sync)
 	{
 		Destroy(Spawn(effectPrefabs[(int)type], position, unitRoot), 1f);
@@ -239,9 +225,7 @@ public class UnitManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// The enemy nearest the ray, within that distance of it; null when there is none.
-	/// </summary>
+	// The enemy nearest the ray, within that distance of it; null when there is none.
 	public Enemy FindNearestEnemy(Ray ray, float distance)
 	{
 		Enemy nearest = null;
@@ -259,9 +243,7 @@ public class UnitManager : MonoBehaviour
 		return nearest;
 	}
 
-	/// <summary>
-	/// The enemies' least and greatest x; with no enemies, +infinity and -infinity.
-	/// </summary>
+	// The enemies' least and greatest x; with no enemies, +infinity and -infinity.
 	public void ComputeEnemyHorizontalBound(out float left, out float right)
 	{
 		left = float.PositiveInfinity;

@@ -6,9 +6,7 @@ public class WaveManager : MonoBehaviour
 {
 	private int mBeginWave;
 
-	/// <summary>
-	/// The room's current wave, kept in the room property "wave"; -1 before the first.
-	/// </summary>
+	// The room's current wave, kept in the room property "wave"; -1 before the first.
 	public int wave {
 		get {
 			object value = PhotonManager.Instance.RoomCustomProperties()["wave"];
@@ -16,9 +14,7 @@ public class WaveManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// The waves advanced since SetBeginWave.
-	/// </summary>
+	// The waves advanced since SetBeginWave.
 	public int IncreasedWaveCount {
 		get { return wave - mBeginWave; }
 	}

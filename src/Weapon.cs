@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// A weapon on the player's prefab: how often it fires, and the bullets of each attack.
-/// </summary>
+// A weapon on the player's prefab: how often it fires, and the bullets of each attack.
 public class Weapon : MonoBehaviour
 {
 	public int attackCount = 1;

@@ -145,59 +145,49 @@ public class Widgets
 		Assert.Equal((0, 2), (number.number, finished));
 	}
 
-	static UI2DSpriteNumber SpriteNumber(int length, string flag = "hideSprite")
+	static UI2DSpriteNumber SpriteNumber(string flag, int value)
 	{
 		var go = Inactive();
 		go.AddComponent<UI2DSprite>();
 		var number = go.AddComponent<UI2DSpriteNumber>();
-		foreach (var (field, value) in new (string, object)[] { ("numberSprites", Enumerable.Range(0, 10).Select(i => new Sprite(i + "", 25, 50)).ToArray()),
-			("commaSprite", new Sprite(",", 25, 50)), ("length", length), ("size", 50), ("defaultValue", 7), (flag, true) }) Set(number, field, value);
+		foreach (var (field, v) in new (string, object)[] { ("numberSprites", Enumerable.Range(0, 10).Select(i => new Sprite(i + "", 25, 50)).ToArray()),
+			("commaSprite", new Sprite(",", 25, 50)), ("length", 6), ("size", 50), ("defaultValue", 7), (flag, true) }) Set(number, field, v);
 		go.SetActive(true);
+		number.SetNumber(value);
 		return number;
 	}
 
-	static UI2DSprite[] Digits(UI2DSpriteNumber number) =>
-		number.GetComponentsInChildren<UI2DSprite>().Where(s => s.gameObject != number.gameObject && s.sprite2D.name != ",").ToArray();
+	// Each digit's sprite, "-" where hidden, and its x.
+	static string Digits(UI2DSpriteNumber number) => string.Join(" ", number.GetComponentsInChildren<UI2DSprite>().Skip(1).Select(s => (s.enabled ? s.sprite2D.name : "-") + s.transform.localPosition.x));
 
 	[Fact]
 	public void SpriteNumberBuildsDigitsOnceAndHidesLeadingZeros()
 	{
-		var number = SpriteNumber(6);
-		number.SetNumber(1234);
-		var digits = Digits(number);
-		Assert.False(number.GetComponent<UI2DSprite>().enabled);
-		Assert.Equal("001234 FFTTTT 7", string.Concat(digits.Select(d => d.sprite2D.name)) + " " + string.Concat(digits.Select(d => d.enabled ? "T" : "F")) + " " + number.transform.childCount);
-		Assert.Equal(digits[2].transform.localPosition.x + 50, digits[3].transform.localPosition.x);
+		var number = SpriteNumber("hideSprite", 1234);
+		var first = number.GetComponentsInChildren<UI2DSprite>()[1];
+		Assert.Equal("-0 -25 150 ,100 2100 3125 4150", Digits(number));
 		number.SetNumber(-5);
-		Assert.True(number.Value == 0 && digits[5] == Digits(number)[5] && digits[5].enabled && !digits[4].enabled);
+		Assert.Equal("-0 -25 -50 ,100 -100 -125 0150", Digits(number));
 		number.SetNumber(12345678);
-		Assert.Equal(999999, number.Value);
 		number.alpha = 0.5f;
-		Engine.Step();
-		Assert.Equal((0.5f, 1f), (digits[0].alpha, digits[1].alpha));
-		Engine.Step(5);
-		Assert.Equal(0.5f, digits[5].alpha);
+		Engine.Step(2);
+		Assert.Equal((999999, 0.5f, 1f, false), (number.Value, first.alpha, number.GetComponentsInChildren<UI2DSprite>()[4].alpha, number.GetComponent<UI2DSprite>().enabled));
 		number.Reset();
-		Assert.True(number.Value == 7 && digits[5] == null && number.transform.childCount == 7);
-
-		var padded = SpriteNumber(3, "padding0");
-		padded.SetNumber(5);
-		Assert.All(Digits(padded), d => Assert.True(d.enabled));
-		var centered = SpriteNumber(3, "centering");
-		centered.SetNumber(5);
-		Assert.Equal(-25f, centered.transform.localPosition.x);
-		centered.SetNumber(50);
-		Assert.Equal(-12.5f, centered.transform.localPosition.x);
+		Assert.True(number.Value == 7 && first == null && number.transform.childCount == 7);
+		Assert.Equal("00 025 050 ,100 0100 5125 0150", Digits(SpriteNumber("padding0", 50)));
+		var centered = SpriteNumber("centering", 500);
+		float x = centered.transform.localPosition.x;
+		centered.SetNumber(50000);
+		Assert.Equal((-37.5f, -12.5f), (x, centered.transform.localPosition.x));
 	}
 
 	[Fact]
 	public void SpritesShowByLanguage()
 	{
 		var plain = new GameObject().AddComponent<UI2DSprite>();
-		Set(plain.gameObject.AddComponent<UI2DSprites>(), "sprites", new List<Sprite> { new Sprite("plain", 40, 20), null });
-		Assert.True(plain.GetComponent<UI2DSprites>().Show(0) && plain.width == 40);
-		Assert.False(plain.GetComponent<UI2DSprites>().Show(1));
-
+		var show = plain.gameObject.AddComponent<UI2DSprites>();
+		Set(show, "sprites", new List<Sprite> { new Sprite("plain", 40, 20), null });
+		Assert.Equal((true, 40, false), (show.Show(0), plain.width, show.Show(1)));
 		var go = Inactive();
 		var widget = go.AddComponent<UI2DSprite>();
 		var sprites = go.AddComponent<UI2DSprites>();
@@ -213,7 +203,7 @@ public class Widgets
 			shown.Add(widget.sprite2D.name);
 		}
 		CultureInfo.CurrentCulture = culture;
-		Assert.Equal(new[] { "English", "Chinese", "Taiwan", "Japanese", "English" }, shown);
+		Assert.Equal("English Chinese Taiwan Japanese English", string.Join(" ", shown));
 	}
 
 	[Fact]

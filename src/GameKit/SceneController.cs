@@ -3,9 +3,7 @@ using UnityEngine;
 
 namespace GameKit
 {
-	/// <summary>
-	/// A scene's controller. Locator calls these as it switches from one scene to another.
-	/// </summary>
+	// A scene's controller. Locator calls these as it switches from one scene to another.
 	public class SceneController : MonoBehaviour
 	{
 		internal bool mIsCreated;
