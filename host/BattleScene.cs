@@ -49,9 +49,9 @@ public class BattleScene
 
 	static readonly Sprite[] digits = Enumerable.Range(0, 10).Select(i => new Sprite(i.ToString(), 25, 50)).ToArray();
 
-	static UI2DSpriteNumber Number(GameObject parent, string name, float x, float y, int length)
+	static UI2DSpriteNumber Number(GameObject parent, string name, int length)
 	{
-		var go = Child(parent, name, x, y);
+		var go = Child(parent, name);
 		go.AddComponent<UI2DSprite>();
 		return With<UI2DSpriteNumber>(go, "numberSprites", digits, "length", length, "size", 30);
 	}
@@ -68,7 +68,7 @@ public class BattleScene
 	{
 		var go = Child(root, name);
 		var shown = Child(go, name + " Root");
-		var c = With<T>(go, "rootObject", shown, "score", Number(shown, "Score", 0, 0, 7), "waveCount", Number(shown, "Waves", 0, -60, 3), "dropCount", Number(shown, "Drops", 0, -120, 2));
+		var c = With<T>(go, "rootObject", shown, "score", Number(shown, "Score", 7), "waveCount", Number(shown, "Waves", 3), "dropCount", Number(shown, "Drops", 2));
 		if (c is EndingController) ending = c; else result = c;
 		shown.SetActive(false);
 		return shown;
@@ -114,10 +114,10 @@ public class BattleScene
 		stage.AddComponent<UI2DSprite>();
 		With<UI2DSprites>(stage, "sprites", Enumerable.Range(0, 3).Select(i => new Sprite("Stage" + i, 200, 40)).ToList());
 		s.progressBar = With<UI2DSprite>(Child(hud, "Progress Bar", -150, 240), "width", 300, "pivot", UIWidget.Pivot.Left);
-		With<BattleUI>(hud, "score", s.score = Number(hud, "Score", 300, 280, 7), "stage", stage.GetComponent<UI2DSprites>(),
-			"dropCount", s.drops = Number(hud, "Drops", 450, 200, 2), "pad", pad, "defenseLine", s.life = Number(hud, "Life", -500, 280, 2),
-			"progressBar", s.progressBar, "progressNumber", s.progress = Number(hud, "Progress", 200, 240, 3),
-			"playerCount", s.players = Number(hud, "Players", 450, 150, 1),
+		With<BattleUI>(hud, "score", s.score = Number(hud, "Score", 7), "stage", stage.GetComponent<UI2DSprites>(),
+			"dropCount", s.drops = Number(hud, "Drops", 2), "pad", pad, "defenseLine", s.life = Number(hud, "Life", 2),
+			"progressBar", s.progressBar, "progressNumber", s.progress = Number(hud, "Progress", 3),
+			"playerCount", s.players = Number(hud, "Players", 1),
 			"cautionArrowRight", s.cautionRight = Child(hud, "Caution Right", 520, 0), "cautionArrowLeft", s.cautionLeft = Child(hud, "Caution Left", -520, 0));
 
 		var playerPrefab = Prefab("Player", player, 1, 1, true);
@@ -126,6 +126,7 @@ public class BattleScene
 			new Weapon.Bullet { type = ShotType.Bomber, position = new Vector3(0.3f, 0.5f), velocity = 12, autoAim = 3, angleByAttakerMove = 10 } });
 		var bomber = Prefab("Bomber", shot, 0.3f, 0.3f, true);
 		With<Bomber>(bomber, "blast", ShotType.Blast);
+		bomber.AddComponent<AudioSource>().clip = new AudioClip();
 		bomber.AddComponent<DestroyOnOutOfField>();
 		var blast = Prefab("Blast", shot, 1.5f, 1.5f, false);
 		blast.AddComponent<Blast>();

@@ -234,7 +234,7 @@ public class UnitManager : MonoBehaviour
 			if (enemy == null) {
 				continue;
 			}
-			float d = Vector3.Distance(QuailLib.Math.NearestPoint(ray, enemy.transform.position), enemy.transform.position);
+			float d = (QuailLib.Math.NearestPoint(ray, enemy.transform.position) - enemy.transform.position).magnitude;
 			if (d <= distance) {
 				distance = d;
 				nearest = enemy;

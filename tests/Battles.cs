@@ -8,11 +8,14 @@ using static BattleScene;
 
 public class Battles
 {
-	protected BattleScene scene;
-	protected static Battle battle => Battle.Instance;
+	BattleScene scene;
+	RemotePlayer remote;
+	static Battle battle => Battle.Instance;
+	static UnitManager units => UnitManager.Instance;
 
 	// Builds the scene and starts the stage's battle as the host does, until the player is in.
-	protected void Begin(int stage = 0, bool firing = false)
+	// A remote player is in the room from the start, to see what this client sends.
+	void Begin(int stage = 0, bool firing = false)
 	{
 		Engine.Reset();
 		PhotonServer.Reset();
@@ -20,11 +23,15 @@ public class Battles
 		scene = Build();
 		if (!firing) scene.weapon.bullets = new Weapon.Bullet[0];
 		Locator.SharedInstance.ActivateController<BattleController>(new BattleParameter(Stage.Load(stage)));
+		remote = PhotonServer.AddRemotePlayer(PhotonNetwork.room);
 		Engine.Step(2);
 	}
 
-	protected static string Shown(GameObject root) => string.Join(" ", root.GetComponentsInChildren<Transform>().Skip(1).Select(t => t.name));
-	protected static object[] Sent(RemotePlayer remote, SyncCommand command) => remote.received.Cast<object[]>().LastOrDefault(c => (int)c[0] == (int)command);
+	static Dictionary<string, object> Args(params object[] pairs) => Enumerable.Range(0, pairs.Length / 2).ToDictionary(i => (string)pairs[2 * i], i => pairs[2 * i + 1]);
+
+	static string Shown(GameObject root) => string.Join(" ", root.GetComponentsInChildren<Transform>().Skip(1).Select(t => t.name));
+	IEnumerable<object[]> All(SyncCommand command) => remote.received.Cast<object[]>().Where(c => (int)c[0] == (int)command);
+	object[] Sent(SyncCommand command) => All(command).LastOrDefault();
 
 	[Fact]
 	public void StartCreatesTheRoomAndSpawnsThePlayer()
@@ -43,10 +50,10 @@ public class Battles
 	{
 		Begin();
 		battle.IncreaseScore(1500);
-		UnitManager.Instance.CreateEnemy("far", EnemyType.Small, new Dictionary<string, object> { { "x", 12 } });
+		units.CreateEnemy("far", EnemyType.Small, Args("x", 12));
 		DefenseLine.IncreaseDamageCount(2);
 		Engine.Step();
-		Assert.Equal((300, 150, 1, 7), (scene.progressBar.width, scene.progress.Value, scene.players.Value, scene.life.Value));
+		Assert.Equal((300, 150, 2, 7), (scene.progressBar.width, scene.progress.Value, scene.players.Value, scene.life.Value));
 		Assert.Equal((false, true), (scene.cautionLeft.activeSelf, scene.cautionRight.activeSelf));
 	}
 
@@ -115,11 +122,10 @@ public class Battles
 	public void DefenseLineDamageVibratesAndTellsTheOthers()
 	{
 		Begin();
-		var remote = PhotonServer.AddRemotePlayer(PhotonNetwork.room);
 		DefenseLine.IncreaseDamageCount(2);
 		Assert.Equal(7, DefenseLine.Life);
 		Assert.True(Camera.main.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Vibrate"));
-		Assert.Single(Sent(remote, SyncCommand.VibrateScreen));
+		Assert.Single(Sent(SyncCommand.VibrateScreen));
 		DefenseLine.Init();
 		Assert.Equal(9, DefenseLine.Life);
 	}
@@ -150,7 +156,6 @@ public class Battles
 	{
 		Begin();
 		var room = PhotonNetwork.room;
-		PhotonServer.AddRemotePlayer(room);
 		Input.PressKey(KeyCode.Escape);
 		Engine.Step(3);
 		Assert.True(!PhotonNetwork.inRoom && !battle.gameObject.activeSelf && battle.Player == null);
@@ -162,5 +167,125 @@ public class Battles
 			battle.RequestQuit();
 			Engine.Step(3);
 		}
+	}
+
+	[Fact]
+	public void UserWeaponFiresBurstsAimsAndReloads()
+	{
+		Begin();
+		Engine.Step(2);
+		var weapon = new GameObject().AddComponent<Weapon>();
+		(weapon.attackCount, weapon.attackInterval, weapon.reloadInterval) = (2, 0.11f, 0.51f);
+		weapon.bullets = new[] { new Weapon.Bullet { burst = 2, autoAim = 3, angleByAttakerMove = 10, position = new Vector3(0.3f, 0.5f) },
+			new Weapon.Bullet { type = ShotType.Lightning, requireDistanceToTarget = true, followAttacker = true, position = new Vector3(0.3f, 0.5f) } };
+		var user = new UserWeapon(battle.Player) { Weapon = weapon };
+		var fired = new List<int>();
+		for (int i = 0; i < 34; i++)
+		{
+			user.Update(0.02f);
+			user.TryAttack(2, battle.Player.transform.position, 0, true, 1);
+			fired.Add(All(SyncCommand.CreateShot).Count());
+		}
+		Assert.Equal("3 6 6 9", $"{fired[5]} {fired[6]} {fired[31]} {fired[32]}");
+		var shots = All(SyncCommand.CreateShot).ToArray();
+		var (bomber, lightning) = ((Dictionary<string, object>)shots[0][5], (Dictionary<string, object>)shots[2][5]);
+		Assert.Equal(2, shots[0][4]);
+		Assert.InRange((float)bomber["angle"], 81, 83);
+		Assert.Equal((90f, battle.Player.ID()), (lightning["angle"], lightning["playerID"]));
+		Assert.InRange((float)lightning["length"], 8, 8.2f);
+		Assert.Equal("TFTFTF", string.Concat(battle.GetComponentsInChildren<AudioSource>().Select(a => a.isPlaying ? "T" : "F")));
+	}
+
+	static string At<T>() where T : Shot
+	{
+		var shot = UnityEngine.Object.FindObjectOfType<T>();
+		return shot == null ? "gone" : $"{shot.transform.position.x:F2} {shot.transform.position.y:F2}";
+	}
+
+	[Fact]
+	public void ShotsFlyHitAndGo()
+	{
+		Begin();
+		Engine.Step(2);
+		units.CreateShot(null, ShotType.Bomber, new Vector3(10, 0), 1, Args("angle", 30f, "velocity", 5f), false);
+		Engine.Step(10);
+		var seen = new List<string> { At<Bomber>() };
+		Engine.Step(140);
+		seen.Add(At<Bomber>());
+		units.CreateEnemy("a", EnemyType.Large, Args("x", 10));
+		units.CreateEnemy("b", EnemyType.Large, Args("x", 10));
+		units.CreateShot(null, ShotType.Bomber, new Vector3(10, 6), 1, Args("angle", 0, "velocity", 0), false);
+		Set(UnityEngine.Object.FindObjectOfType<Bomber>(), "Pierce", true);
+		units.CreateShot(null, ShotType.Bomber, new Vector3(10, 6), 1, Args("angle", 0, "velocity", 0), false);
+		Engine.Step();
+		seen.Add($"{All(SyncCommand.CreateShot).Count(c => (ShotType)c[2] == ShotType.Blast)} {All(SyncCommand.DestroyShot).Count()} {At<Bomber>()} {At<Blast>()}");
+		Engine.Step(17);
+		seen.Add(At<Blast>());
+		units.CreateShot(null, ShotType.Laser, battle.Player.transform.position, 1, Args("playerID", battle.Player.ID(), "angle", 90), false);
+		battle.Player.transform.position = new Vector3(0.2f, -3);
+		Engine.Step();
+		var effect = Sent(SyncCommand.CreateEffect);
+		seen.Add($"{At<Laser>()} {effect[1]} {(Vector3)effect[2]}");
+		Engine.Step(25);
+		seen.Add(At<Laser>());
+		units.CreateShot(null, ShotType.Lightning, new Vector3(-10, -2), 1, Args("angle", 90, "velocity", 1, "length", 4), false);
+		var lightning = UnityEngine.Object.FindObjectOfType<Lightning>();
+		Engine.Step(25);
+		seen.Add($"{At<Lightning>()} {lightning.transform.localScale.x} {lightning.GetComponent<Renderer>().material.mainTextureScale.x}");
+		Engine.Step(25);
+		seen.Add(At<Lightning>());
+		Assert.Equal("10.87 0.50,gone,2 1 10.00 6.00 10.00 6.00,gone,0.20 -3.00 EnemyDamaged (0.2, 2.6, 0.0),gone,-10.00 -1.50 2 2,gone", string.Join(",", seen));
+	}
+
+	[Fact]
+	public void ClearingTheFieldSendsTheNextWave()
+	{
+		Begin();
+		var seen = new List<string>();
+		for (int i = 0; i < 4; i++)
+		{
+			Engine.Step(2);
+			var ids = All(SyncCommand.CreateEnemy).Select(c => (string)c[1]).ToList();
+			seen.Add($"{UnityEngine.Object.FindObjectOfType<WaveManager>().wave} {battle.LoopCount} {ids.Count} {PhotonManager.Instance.RoomCustomProperties()["enemyCount"]}");
+			foreach (var id in ids) units.DestroyEnemy(id, false);
+		}
+		Assert.Equal("0 0 3 3,1 0 6 3,2 0 9 3,3 1 12 3", string.Join(",", seen));
+		Assert.Equal(1, All(SyncCommand.CreateEnemy).Count(c => ((Dictionary<string, object>)c[3]).ContainsKey("item")));
+		battle.RequestQuit();
+		Engine.Step(2);
+		Assert.Equal(4, scene.result.Parameter.WaveCount);
+	}
+
+	[Fact]
+	public void ShotsKillEnemiesForScoreAndCrossingEnemiesCostLife()
+	{
+		Begin(0, true);
+		Engine.Step(150);
+		Assert.Equal((300, 3, 9), (battle.score, All(SyncCommand.DestroyEnemy).Count(), DefenseLine.Life));
+		Assert.All(All(SyncCommand.DestroyEnemy), d => Assert.Equal(3, All(SyncCommand.IncreaseEnemyDamageCount).Where(c => c[1] == d[1]).Sum(c => (int)c[2])));
+		var seen = new List<string>();
+		for (int i = 0; i < 60 && !scene.resultRoot.activeSelf; i++)
+		{
+			Engine.Step(50);
+			seen.Add($"life {DefenseLine.Life} caution {scene.cautionLeft.activeSelf} {scene.cautionRight.activeSelf}");
+		}
+		Assert.Equal("life 9 caution False False,life 7 caution True True,life 5 caution False False", string.Join(",", seen.Distinct()));
+		Assert.InRange(scene.result.Parameter.Score, 1000, 1500);
+	}
+
+	[Fact]
+	public void KilledEnemyDropsItsItemAndThePlayerTakesItForFever()
+	{
+		Begin();
+		battle.Player.transform.position = new Vector3(8, -3);
+		units.CreateEnemy("carrier", EnemyType.Large, Args("x", 8, "item", 0));
+		GameData.Instance.remainJudgeCountForDrop = 0;
+		units.CreateShot(null, ShotType.Bomber, new Vector3(8, 6), 100, Args("angle", 0, "velocity", 0), false);
+		Engine.Step();
+		Assert.Equal(new Vector3(8, 6), Sent(SyncCommand.CreateItem)[3]);
+		Engine.Step(250);
+		Assert.NotNull(Sent(SyncCommand.DestroyItem));
+		Assert.Equal((1, "Fever Background"), (battle.dropCount, Shown(scene.eye)));
+		Assert.InRange(battle.Player.FeverTime, 5, 10);
 	}
 }

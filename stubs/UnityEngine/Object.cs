@@ -74,23 +74,7 @@ namespace UnityEngine
 			for (var t = source.GetType(); t != typeof(Component); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 					if (!f.IsInitOnly && ((f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField))))
-						f.SetValue(target, Remap(f.GetValue(source), map));
-		}
-
-		static object Remap(object value, Dictionary<Object, Object> map)
-		{
-			if (value is Object o) return map.TryGetValue(o, out var m) ? m : o;
-			if (!(value is IList list)) return value;
-			var type = value.GetType();
-			var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments().FirstOrDefault();
-			if (element == null || !typeof(Object).IsAssignableFrom(element)) return value;
-			var copy = type.IsArray ? Array.CreateInstance(element, list.Count) : (IList)Activator.CreateInstance(type);
-			for (int i = 0; i < list.Count; i++)
-			{
-				if (type.IsArray) copy[i] = Remap(list[i], map);
-				else copy.Add(Remap(list[i], map));
-			}
-			return copy;
+						f.SetValue(target, f.GetValue(source) is Object o && map.TryGetValue(o, out var copy) ? copy : f.GetValue(source));
 		}
 
 		public static void Destroy(Object obj, float delay = 0f)
