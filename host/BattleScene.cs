@@ -6,40 +6,35 @@ using UnityEngine;
 /// Builds in code what the Battle scene and its prefabs would hold. The UI is seen by a camera of
 /// its own, one unit to the pixel; the HUD's buttons are at the screen points below.
 /// </summary>
-public class BattleScene
-{
+public class BattleScene {
 	public static readonly Vector3 LeftButton = new Vector3(118, 100), RightButton = new Vector3(268, 100), CancelButton = new Vector3(1068, 580);
-	public GameObject resultRoot, endingRoot, cautionLeft, cautionRight, eye;
+	public GameObject resultRoot, endingRoot, cautionLeft, cautionRight, eye, field;
 	public ResultController result, ending;
 	public UI2DSpriteNumber score, drops, life, progress, players;
 	public UI2DSprite progressBar;
 	public Weapon weapon;
 
 	// What the editor does for a scene: sets a serialized field, private ones too.
-	public static void Set(object target, string field, object value)
-	{
+	public static void Set(object target, string field, object value) {
 		var t = target.GetType();
 		while (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null) t = t.BaseType;
 		t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 	}
 
-	static T With<T>(GameObject go, params object[] fields) where T : Component, new()
-	{
+	static T With<T>(GameObject go, params object[] fields) where T : Component, new() {
 		var c = go.AddComponent<T>();
 		for (int i = 0; i < fields.Length; i += 2) Set(c, (string)fields[i], fields[i + 1]);
 		return c;
 	}
 
-	static GameObject Child(GameObject parent, string name, float x = 0, float y = 0)
-	{
+	static GameObject Child(GameObject parent, string name, float x = 0, float y = 0) {
 		var go = new GameObject(name) { layer = parent.layer };
 		go.transform.parent = parent.transform;
 		go.transform.localPosition = new Vector3(x, y);
 		return go;
 	}
 
-	static GameObject Prefab(string name, int layer, float width, float height, bool body)
-	{
+	static GameObject Prefab(string name, int layer, float width, float height, bool body) {
 		var prefab = GameObject.CreatePrefab(name);
 		prefab.layer = layer;
 		prefab.AddComponent<BoxCollider>().size = new Vector3(width, height, 1);
@@ -49,23 +44,20 @@ public class BattleScene
 
 	static readonly Sprite[] digits = Enumerable.Range(0, 10).Select(i => new Sprite(i.ToString(), 25, 50)).ToArray();
 
-	static UI2DSpriteNumber Number(GameObject parent, string name, int length)
-	{
+	static UI2DSpriteNumber Number(GameObject parent, string name, int length) {
 		var go = Child(parent, name);
 		go.AddComponent<UI2DSprite>();
 		return With<UI2DSpriteNumber>(go, "numberSprites", digits, "length", length, "size", 30);
 	}
 
-	static GameObject Button(GameObject parent, string name, float x, float y, int width, int height)
-	{
+	static GameObject Button(GameObject parent, string name, float x, float y, int width, int height) {
 		var go = Child(parent, name, x, y);
 		go.AddComponent<BoxCollider>().size = new Vector3(width, height, 1);
 		With<UI2DSprite>(go, "width", width, "height", height);
 		return go;
 	}
 
-	GameObject Result<T>(GameObject root, string name) where T : ResultController, new()
-	{
+	GameObject Result<T>(GameObject root, string name) where T : ResultController, new() {
 		var go = Child(root, name);
 		var shown = Child(go, name + " Root");
 		var c = With<T>(go, "rootObject", shown, "score", Number(shown, "Score", 7), "waveCount", Number(shown, "Waves", 3), "dropCount", Number(shown, "Drops", 2));
@@ -74,8 +66,7 @@ public class BattleScene
 		return shown;
 	}
 
-	public static BattleScene Build()
-	{
+	public static BattleScene Build() {
 		var s = new BattleScene();
 		int ui = LayerMask.NameToLayer("UI"), player = LayerMask.NameToLayer("Player"), shot = LayerMask.NameToLayer("Shot");
 		int enemy = LayerMask.NameToLayer("Enemy"), enemyShot = LayerMask.NameToLayer("EnemyShot"), item = LayerMask.NameToLayer("Item");
@@ -99,7 +90,8 @@ public class BattleScene
 		uiCameraObject.AddComponent<UICamera>();
 
 		var battle = Child(root, "Battle");
-		var field = Child(battle, "Field");
+		var field = s.field = Child(battle, "Field");
+		battle.AddComponent<SyncCommandManager>();
 		var enemies = Child(field, "Enemies");
 		var waves = field.AddComponent<WaveManager>();
 		field.AddComponent<EnemyLauncher>();

@@ -82,11 +82,6 @@ public class PhotonManager : MonoBehaviour
 		IsError = true;
 	}
 
-	private void OnFailedToConnectToPhoton()
-	{
-		IsError = true;
-	}
-
 	// Sends {(int)command, args...} to the other players.
 	public void serveRPC(SyncCommand command, params object[] args)
 	{

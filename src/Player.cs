@@ -11,6 +11,7 @@ public class Player : MonoBehaviour
 	private UserWeapon mWeapon;
 	private bool mIsRightHand;
 	private float mTimeCount;
+	private PlayerState mSentState;
 
 	// Seconds of fever left, counting down.
 	public float FeverTime { get; set; }
@@ -43,6 +44,13 @@ public class Player : MonoBehaviour
 		mWeapon.TryAttack(1f, transform.position, mTimeCount, mIsRightHand, rigidbody.velocity.x);
 		if (mWeapon.RemainAttackCount != remain) {
 			mIsRightHand = !mIsRightHand;
+		}
+		// Tells the others where it is when its state has changed.
+		PlayerState state = new PlayerState();
+		state.Refresh(this);
+		if (!state.Equals(mSentState)) {
+			mSentState = state;
+			PhotonManager.Instance.serveRPC(SyncCommand.MoveUnit, id, transform.position, rigidbody.velocity);
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 // Keeps the units by id and creates them from the prefabs the scene gives it.
@@ -146,15 +147,7 @@ public class UnitManager : MonoBehaviour
 	}
 
 	public int EnemyCount {
-		get {
-			int count = 0;
-			foreach (var unit in mUnits.Values) {
-				if (unit is Enemy) {
-					count++;
-				}
-			}
-			return count;
-		}
+		get { return mUnits.Values.OfType<Enemy>().Count(); }
 	}
 
 	public void IncreaseEnemyDamageCount(string id, int num)

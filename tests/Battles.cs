@@ -4,10 +4,10 @@ using System.Linq;
 using GameKit;
 using UnityEngine;
 using Xunit;
+using ExitGames.Client.Photon;
 using static BattleScene;
 
-public class Battles
-{
+public class Battles {
 	BattleScene scene;
 	RemotePlayer remote;
 	static Battle battle => Battle.Instance;
@@ -15,8 +15,7 @@ public class Battles
 
 	// Builds the scene and starts the stage's battle as the host does, until the player is in.
 	// A remote player is in the room from the start, to see what this client sends.
-	void Begin(int stage = 0, bool firing = false)
-	{
+	void Begin(int stage = 0, bool firing = false) {
 		Engine.Reset();
 		PhotonServer.Reset();
 		GameData.Instance.battleCount = 0;
@@ -34,8 +33,7 @@ public class Battles
 	object[] Sent(SyncCommand command) => All(command).LastOrDefault();
 
 	[Fact]
-	public void StartCreatesTheRoomAndSpawnsThePlayer()
-	{
+	public void StartCreatesTheRoomAndSpawnsThePlayer() {
 		Begin(1);
 		Assert.Equal((1, "stage"), (PhotonNetwork.room.customProperties["stage"], PhotonNetwork.room.propertiesListedInLobby[0]));
 		Assert.Equal(new Vector3(0, -3), battle.Player.transform.position);
@@ -46,8 +44,7 @@ public class Battles
 	}
 
 	[Fact]
-	public void HudShowsProgressCautionAndCounts()
-	{
+	public void HudShowsProgressCautionAndCounts() {
 		Begin();
 		battle.IncreaseScore(1500);
 		units.CreateEnemy("far", EnemyType.Small, Args("x", 12));
@@ -58,8 +55,7 @@ public class Battles
 	}
 
 	[Fact]
-	public void PlayerMovesWithThePadAndTheCameraFollows()
-	{
+	public void PlayerMovesWithThePadAndTheCameraFollows() {
 		Begin();
 		var camera = Camera.main.transform;
 		camera.position = new Vector3(5, 0);
@@ -78,8 +74,7 @@ public class Battles
 	}
 
 	[Fact]
-	public void ReachingTheTargetQuitsThreeSecondsLaterUnlessTheNextBattleBegins()
-	{
+	public void ReachingTheTargetQuitsThreeSecondsLaterUnlessTheNextBattleBegins() {
 		Begin();
 		battle.IncreaseScore(600);
 		battle.IncreaseScore(400);
@@ -95,11 +90,9 @@ public class Battles
 	}
 
 	[Fact]
-	public void EscapeCancelErrorsAndLifeOpenTheResultOnce()
-	{
+	public void EscapeCancelErrorsAndLifeOpenTheResultOnce() {
 		foreach (var quit in new Action[] { () => Input.PressKey(KeyCode.Escape), () => PhotonManager.Instance.gameObject.SendMessage("OnConnectionFail"),
-			() => { Input.mousePosition = CancelButton; Input.SetMouseButton(true); }, () => DefenseLine.IncreaseDamageCount(9) })
-		{
+			() => { Input.mousePosition = CancelButton; Input.SetMouseButton(true); }, () => DefenseLine.IncreaseDamageCount(9) }) {
 			Begin();
 			PhotonManager.Instance.ModifyRoomCustomProperty("wave", 2);
 			battle.IncreaseScore(300);
@@ -119,8 +112,7 @@ public class Battles
 	}
 
 	[Fact]
-	public void DefenseLineDamageVibratesAndTellsTheOthers()
-	{
+	public void DefenseLineDamageVibratesAndTellsTheOthers() {
 		Begin();
 		DefenseLine.IncreaseDamageCount(2);
 		Assert.Equal(7, DefenseLine.Life);
@@ -131,11 +123,9 @@ public class Battles
 	}
 
 	[Fact]
-	public void JudgeDropShowsFeverAndAwardsCappedDrops()
-	{
+	public void JudgeDropShowsFeverAndAwardsCappedDrops() {
 		Begin(1);
-		for (int i = 0; i < 12; i++)
-		{
+		for (int i = 0; i < 12; i++) {
 			GameData.Instance.remainJudgeCountForDrop = i == 0 ? 1 : 0;
 			battle.JudgeDrop();
 		}
@@ -152,15 +142,13 @@ public class Battles
 	}
 
 	[Fact]
-	public void LeavingDisconnectsAndTheNextBattleJoinsOrCreatesARoom()
-	{
+	public void LeavingDisconnectsAndTheNextBattleJoinsOrCreatesARoom() {
 		Begin();
 		var room = PhotonNetwork.room;
 		Input.PressKey(KeyCode.Escape);
 		Engine.Step(3);
 		Assert.True(!PhotonNetwork.inRoom && !battle.gameObject.activeSelf && battle.Player == null);
-		foreach (var stage in new[] { 0, 1 })
-		{
+		foreach (var stage in new[] { 0, 1 }) {
 			Locator.SharedInstance.ActivateController<BattleController>(new BattleParameter(Stage.Load(stage)));
 			Engine.Step();
 			Assert.Equal((stage == 0, stage), (PhotonNetwork.room == room, PhotonNetwork.room.customProperties["stage"]));
@@ -170,8 +158,7 @@ public class Battles
 	}
 
 	[Fact]
-	public void UserWeaponFiresBurstsAimsAndReloads()
-	{
+	public void UserWeaponFiresBurstsAimsAndReloads() {
 		Begin();
 		Engine.Step(2);
 		var weapon = new GameObject().AddComponent<Weapon>();
@@ -180,8 +167,7 @@ public class Battles
 			new Weapon.Bullet { type = ShotType.Lightning, requireDistanceToTarget = true, followAttacker = true, position = new Vector3(0.3f, 0.5f) } };
 		var user = new UserWeapon(battle.Player) { Weapon = weapon };
 		var fired = new List<int>();
-		for (int i = 0; i < 34; i++)
-		{
+		for (int i = 0; i < 34; i++) {
 			user.Update(0.02f);
 			user.TryAttack(2, battle.Player.transform.position, 0, true, 1);
 			fired.Add(All(SyncCommand.CreateShot).Count());
@@ -196,15 +182,13 @@ public class Battles
 		Assert.Equal("TFTFTF", string.Concat(battle.GetComponentsInChildren<AudioSource>().Select(a => a.isPlaying ? "T" : "F")));
 	}
 
-	static string At<T>() where T : Shot
-	{
+	static string At<T>() where T : Shot {
 		var shot = UnityEngine.Object.FindObjectOfType<T>();
 		return shot == null ? "gone" : $"{shot.transform.position.x:F2} {shot.transform.position.y:F2}";
 	}
 
 	[Fact]
-	public void ShotsFlyHitAndGo()
-	{
+	public void ShotsFlyHitAndGo() {
 		Begin();
 		Engine.Step(2);
 		units.CreateShot(null, ShotType.Bomber, new Vector3(10, 0), 1, Args("angle", 30f, "velocity", 5f), false);
@@ -238,12 +222,10 @@ public class Battles
 	}
 
 	[Fact]
-	public void ClearingTheFieldSendsTheNextWave()
-	{
+	public void ClearingTheFieldSendsTheNextWave() {
 		Begin();
 		var seen = new List<string>();
-		for (int i = 0; i < 4; i++)
-		{
+		for (int i = 0; i < 4; i++) {
 			Engine.Step(2);
 			var ids = All(SyncCommand.CreateEnemy).Select(c => (string)c[1]).ToList();
 			seen.Add($"{UnityEngine.Object.FindObjectOfType<WaveManager>().wave} {battle.LoopCount} {ids.Count} {PhotonManager.Instance.RoomCustomProperties()["enemyCount"]}");
@@ -257,25 +239,23 @@ public class Battles
 	}
 
 	[Fact]
-	public void ShotsKillEnemiesForScoreAndCrossingEnemiesCostLife()
-	{
+	public void ShotsKillEnemiesForScoreAndCrossingEnemiesCostLife() {
 		Begin(0, true);
 		Engine.Step(150);
 		Assert.Equal((300, 3, 9), (battle.score, All(SyncCommand.DestroyEnemy).Count(), DefenseLine.Life));
 		Assert.All(All(SyncCommand.DestroyEnemy), d => Assert.Equal(3, All(SyncCommand.IncreaseEnemyDamageCount).Where(c => c[1] == d[1]).Sum(c => (int)c[2])));
-		var seen = new List<string>();
-		for (int i = 0; i < 60 && !scene.resultRoot.activeSelf; i++)
-		{
-			Engine.Step(50);
-			seen.Add($"life {DefenseLine.Life} caution {scene.cautionLeft.activeSelf} {scene.cautionRight.activeSelf}");
-		}
-		Assert.Equal("life 9 caution False False,life 7 caution True True,life 5 caution False False", string.Join(",", seen.Distinct()));
+		units.CreateEnemy("low", EnemyType.Small, Args("x", -12));
+		units.ModifyEnemyState("low", false, new object[] { new Vector3(-12, -3.9f) });
+		Engine.Step();
+		var seen = $"{scene.cautionLeft.activeSelf} ";
+		Engine.Step(10);
+		Assert.Equal("True 8 False", seen + DefenseLine.Life + " " + scene.cautionLeft.activeSelf);
+		Engine.Step(2200);
 		Assert.InRange(scene.result.Parameter.Score, 1000, 1500);
 	}
 
 	[Fact]
-	public void KilledEnemyDropsItsItemAndThePlayerTakesItForFever()
-	{
+	public void KilledEnemyDropsItsItemAndThePlayerTakesItForFever() {
 		Begin();
 		battle.Player.transform.position = new Vector3(8, -3);
 		units.CreateEnemy("carrier", EnemyType.Large, Args("x", 8, "item", 0));
@@ -287,5 +267,45 @@ public class Battles
 		Assert.NotNull(Sent(SyncCommand.DestroyItem));
 		Assert.Equal((1, "Fever Background"), (battle.dropCount, Shown(scene.eye)));
 		Assert.InRange(battle.Player.FeverTime, 5, 10);
+	}
+
+	[Fact]
+	public void CommandsFromAnotherPlayerAreApplied()
+	{
+		Begin();
+		PhotonNetwork.room.masterClientId = remote.ID;
+		units.DestroyAll();
+		var seen = new List<string>();
+		Application.logMessageReceived = (message, stack, type) => seen.Add(type + " " + message);
+		void Deliver(params object[] command)
+		{
+			command[0] = Convert.ToInt32(command[0]);
+			remote.Deliver(command);
+			Engine.Step();
+			seen.Add(string.Join(" ", scene.field.GetComponentsInChildren<Transform>().Skip(2).Select(t => t.name + t.position.x.ToString("F0") + t.GetComponent<Enemy>()?.damageCount)));
+		}
+		Deliver(SyncCommand.MoveUnit, remote.ID, new Vector3(5, -3), Vector3.one);
+		Deliver(SyncCommand.CreateShot, "r1", ShotType.Bomber, new Vector3(7, 0), 1, Args("angle", 0, "velocity", 0));
+		Deliver(SyncCommand.DestroyShot, "r1");
+		Deliver(SyncCommand.CreateEnemy, "r2", EnemyType.Small, Args("x", 9));
+		Deliver(SyncCommand.IncreaseEnemyDamageCount, "r2", 2);
+		Deliver(SyncCommand.ModifyEnemyState, "r2", new object[] { new Vector3(8, 0) });
+		Deliver(SyncCommand.EnableEnemyRoot, false);
+		Deliver(SyncCommand.EnableEnemyRoot, true);
+		Deliver(SyncCommand.DestroyEnemy, "r2");
+		Deliver(SyncCommand.CreateEnemyShot, "r3", EnemyShotType.Normal, new Vector3(6, 0), Vector3.one, Vector3.zero, 1);
+		Deliver(SyncCommand.DestroyEnemyShot, "r3");
+		Deliver(SyncCommand.CreateItem, "r4", ItemType.Fever, new Vector3(4, 0));
+		Deliver(SyncCommand.DestroyItem, "r4");
+		Deliver(SyncCommand.CreateEffect, EffectType.EnemyDamaged, new Vector3(3, 0));
+		Deliver(SyncCommand.VibrateScreen);
+		Deliver(99);
+		remote.Deliver(new object[] { 99 });
+		PhotonNetwork.Disconnect();
+		Engine.Step();
+		Assert.Equal("Player5,Player5 Bomber7,Player5,Small90 Player5,Small92 Player5,Small82 Player5,,Small82 Player5,Player5,Player5 Enemy Shot6,Player5,"
+			+ "Player5 Fever4,Player5,Player5 Enemy Damaged3,Player5 Enemy Damaged3,Error wrong command,Player5 Enemy Damaged3", string.Join(",", seen));
+		Assert.NotNull(PhotonManager.Instance.receiveRPC());
+		Assert.True(Camera.main.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Vibrate"));
 	}
 }

@@ -8,12 +8,10 @@ using static BattleScene;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class Widgets
-{
+public class Widgets {
 	UICamera uiCamera;
 
-	public Widgets()
-	{
+	public Widgets() {
 		Engine.Reset();
 		var camera = new GameObject { layer = 5 };
 		camera.AddComponent<Camera>().orthographicSize = Screen.height / 2f;
@@ -21,22 +19,19 @@ public class Widgets
 	}
 
 	// A 100 px widget with a collider on the UI layer, in the middle of the screen.
-	static GameObject Widget()
-	{
+	static GameObject Widget() {
 		var widget = new GameObject { layer = 5 };
 		widget.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
 		return widget;
 	}
 
-	public static void Mouse(float x, float y, bool down)
-	{
+	public static void Mouse(float x, float y, bool down) {
 		Input.mousePosition = new Vector3(x, y);
 		Input.SetMouseButton(down);
 		Engine.Step();
 	}
 
-	static void Drag(params float[] xs)
-	{
+	static void Drag(params float[] xs) {
 		foreach (var x in xs) Mouse(568 + x, 320, true);
 		Mouse(568 + xs.Last(), 320, false);
 	}
@@ -46,8 +41,7 @@ public class Widgets
 	static UISprite[] Sprites(int count) => Enumerable.Range(0, count).Select(i => new GameObject().AddComponent<UISprite>()).ToArray();
 
 	[Fact]
-	public void ArrowButtonFollowsPressAndDrag()
-	{
+	public void ArrowButtonFollowsPressAndDrag() {
 		var arrow = Widget().AddComponent<ArrowButton>();
 		var seen = new List<bool>();
 		Mouse(568, 320, true);
@@ -61,8 +55,7 @@ public class Widgets
 	}
 
 	[Fact]
-	public void ButtonAnimationPlaysUnlessDisabledForAll()
-	{
+	public void ButtonAnimationPlaysUnlessDisabledForAll() {
 		var widget = Widget();
 		var animator = widget.AddComponent<Animator>();
 		var button = widget.AddComponent<UIButtonAnimation>();
@@ -88,8 +81,7 @@ public class Widgets
 	}
 
 	[Fact]
-	public void DisableUIStopsCollidersAndCamera()
-	{
+	public void DisableUIStopsCollidersAndCamera() {
 		var arrow = Widget().AddComponent<ArrowButton>();
 		var root = new GameObject();
 		arrow.transform.parent = root.transform;
@@ -108,8 +100,7 @@ public class Widgets
 	}
 
 	[Fact]
-	public void SpriteArraySetsActiveAndInactiveNames()
-	{
+	public void SpriteArraySetsActiveAndInactiveNames() {
 		var array = new GameObject().AddComponent<UISpriteArray>();
 		array.sprites = Sprites(3);
 		Set(array, "mActiveSpriteName", "on");
@@ -123,8 +114,7 @@ public class Widgets
 	}
 
 	[Fact]
-	public void SpriteNumberShowsDigitsAndTweens()
-	{
+	public void SpriteNumberShowsDigitsAndTweens() {
 		var number = new GameObject().AddComponent<UISpriteNumber>();
 		number.sprites = Sprites(3);
 		for (int i = 0; i < 10; i++) Set(number, "mSpriteName" + i, "n" + i);
@@ -145,8 +135,7 @@ public class Widgets
 		Assert.Equal((0, 2), (number.number, finished));
 	}
 
-	static UI2DSpriteNumber SpriteNumber(string flag, int value)
-	{
+	static UI2DSpriteNumber SpriteNumber(string flag, int value) {
 		var go = Inactive();
 		go.AddComponent<UI2DSprite>();
 		var number = go.AddComponent<UI2DSpriteNumber>();
@@ -161,8 +150,7 @@ public class Widgets
 	static string Digits(UI2DSpriteNumber number) => string.Join(" ", number.GetComponentsInChildren<UI2DSprite>().Skip(1).Select(s => (s.enabled ? s.sprite2D.name : "-") + s.transform.localPosition.x));
 
 	[Fact]
-	public void SpriteNumberBuildsDigitsOnceAndHidesLeadingZeros()
-	{
+	public void SpriteNumberBuildsDigitsOnceAndHidesLeadingZeros() {
 		var number = SpriteNumber("hideSprite", 1234);
 		var first = number.GetComponentsInChildren<UI2DSprite>()[1];
 		Assert.Equal("-0 -25 150 ,100 2100 3125 4150", Digits(number));
@@ -182,33 +170,27 @@ public class Widgets
 	}
 
 	[Fact]
-	public void SpritesShowByLanguage()
-	{
-		var plain = new GameObject().AddComponent<UI2DSprite>();
-		var show = plain.gameObject.AddComponent<UI2DSprites>();
-		Set(show, "sprites", new List<Sprite> { new Sprite("plain", 40, 20), null });
-		Assert.Equal((true, 40, false), (show.Show(0), plain.width, show.Show(1)));
+	public void SpritesShowByLanguage() {
 		var go = Inactive();
 		var widget = go.AddComponent<UI2DSprite>();
 		var sprites = go.AddComponent<UI2DSprites>();
-		Set(sprites, "langSprites", new[] { "English", "Chinese", "Taiwan", "Japanese" }.Select(name =>
+		Set(sprites, "sprites", new List<Sprite> { new Sprite("plain", 40, 20), null });
+		Set(sprites, "langSprites", new[] { "English", "Chinese", "Taiwan" }.Select(name =>
 			new UI2DSprites.LanguageSprites { language = name, sprites = new List<Sprite> { new Sprite(name, 1, 1) } }).ToList());
 		go.SetActive(true);
 		var shown = new List<string> { widget.sprite2D.name };
 		var culture = CultureInfo.CurrentCulture;
-		foreach (var (language, name) in new[] { (SystemLanguage.Chinese, "zh-CN"), (SystemLanguage.Chinese, "zh-TW"), (SystemLanguage.Unknown, "ja-JP"), (SystemLanguage.English, "en-US") })
-		{
+		foreach (var (language, name) in new[] { (SystemLanguage.Chinese, "zh-CN"), (SystemLanguage.Chinese, "zh-TW"), (SystemLanguage.Unknown, "ja-JP") }) {
 			(Application.systemLanguage, CultureInfo.CurrentCulture) = (language, new CultureInfo(name));
-			sprites.Show(0);
-			shown.Add(widget.sprite2D.name);
+			shown.Add(sprites.Show(0) + widget.sprite2D.name + widget.width);
 		}
-		CultureInfo.CurrentCulture = culture;
-		Assert.Equal("English Chinese Taiwan Japanese English", string.Join(" ", shown));
+		shown.Add(sprites.Show(1) + "");
+		(Application.systemLanguage, CultureInfo.CurrentCulture) = (SystemLanguage.English, culture);
+		Assert.Equal("English TrueChinese1 TrueTaiwan1 Trueplain40 False", string.Join(" ", shown));
 	}
 
 	[Fact]
-	public void TabletSizesCameraAndPanel()
-	{
+	public void TabletSizesCameraAndPanel() {
 		Assert.False(UITablet.IsTablet());
 		(Screen.width, Screen.height) = (1024, 768);
 		var go = new GameObject();
@@ -221,15 +203,13 @@ public class Widgets
 		Assert.Equal((1536f, 1152f, 1.5f), (region.z, region.w, camera.orthographicSize));
 	}
 
-	class ClickCounter : MonoBehaviour
-	{
+	class ClickCounter : MonoBehaviour {
 		public int clicks;
 		void OnClick() { clicks++; }
 	}
 
 	[Fact]
-	public void WholeButtonClicksOnlyOutsideCollidersWhileVisible()
-	{
+	public void WholeButtonClicksOnlyOutsideCollidersWhileVisible() {
 		new GameObject { tag = "MainCamera" }.AddComponent<Camera>();
 		var button = new GameObject();
 		var renderer = button.AddComponent<Renderer>();

@@ -7,47 +7,39 @@ using System.Linq;
 using ExitGames.Client.Photon;
 using UnityEngine;
 
-namespace ExitGames.Client.Photon
-{
-	public class Hashtable : Dictionary<object, object>
-	{
+namespace ExitGames.Client.Photon {
+	public class Hashtable : Dictionary<object, object> {
 		public new object this[object key] { get { return TryGetValue(key, out var v) ? v : null; } set { base[key] = value; } }
 	}
 }
 
-public class PhotonPlayer
-{
+public class PhotonPlayer {
 	public int ID { get; internal set; }
 	public Hashtable customProperties = new Hashtable();
 
 	public void SetCustomProperties(Hashtable properties) => Room.Merge(customProperties, properties);
 }
 
-public class RemotePlayer : PhotonPlayer
-{
+public class RemotePlayer : PhotonPlayer {
 	public Room room;
 	public List<object> received = new List<object>();
 
-	public void Deliver(object content)
-	{
+	public void Deliver(object content) {
 		if (PhotonNetwork.room == room) PhotonNetwork.OnEventCall?.Invoke(0, content, ID);
 	}
 }
 
-public class RoomOptions
-{
+public class RoomOptions {
 	public byte maxPlayers;
 	public Hashtable customRoomProperties = new Hashtable();
 	public string[] customRoomPropertiesForLobby = new string[0];
 }
 
-public class RaiseEventOptions
-{
+public class RaiseEventOptions {
 	public int[] TargetActors;
 }
 
-public class Room
-{
+public class Room {
 	public List<PhotonPlayer> players = new List<PhotonPlayer>();
 	public int masterClientId;
 	public RoomOptions options;
@@ -55,51 +47,43 @@ public class Room
 	public string[] propertiesListedInLobby => options.customRoomPropertiesForLobby;
 	public void SetCustomProperties(Hashtable properties) => Merge(customProperties, properties);
 
-	internal static void Merge(Hashtable target, Hashtable properties)
-	{
-		foreach (var pair in properties)
-		{
+	internal static void Merge(Hashtable target, Hashtable properties) {
+		foreach (var pair in properties) {
 			if (pair.Value == null) target.Remove(pair.Key);
 			else target[pair.Key] = pair.Value;
 		}
 	}
 
-	internal void Add(PhotonPlayer player)
-	{
+	internal void Add(PhotonPlayer player) {
 		if (players.Count == 0) masterClientId = player.ID;
 		players.Add(player);
 	}
 }
 
-public static class PhotonServer
-{
+public static class PhotonServer {
 	public static List<Room> rooms = new List<Room>();
 	internal static int sLastId;
 
-	public static Room CreateRoom(RoomOptions options)
-	{
+	public static Room CreateRoom(RoomOptions options) {
 		var room = new Room { options = options };
 		rooms.Add(room);
 		return room;
 	}
 
-	public static RemotePlayer AddRemotePlayer(Room room, bool master = false)
-	{
+	public static RemotePlayer AddRemotePlayer(Room room, bool master = false) {
 		var player = new RemotePlayer { ID = ++sLastId, room = room };
 		room.Add(player);
 		if (master) room.masterClientId = player.ID;
 		return player;
 	}
 
-	public static void Reset()
-	{
+	public static void Reset() {
 		PhotonNetwork.Disconnect();
 		rooms.Clear();
 	}
 }
 
-public static class PhotonNetwork
-{
+public static class PhotonNetwork {
 	public delegate void EventCallback(byte eventCode, object content, int senderId);
 	public static EventCallback OnEventCall;
 
@@ -111,21 +95,18 @@ public static class PhotonNetwork
 	public static bool isMasterClient => inRoom && room.masterClientId == player.ID;
 	public static PhotonPlayer[] playerList => inRoom ? room.players.ToArray() : new[] { player };
 
-	static void Callback(string name)
-	{
+	static void Callback(string name) {
 		foreach (var go in GameObject.sObjects.ToArray()) go.SendMessage(name, SendMessageOptions.DontRequireReceiver);
 	}
 
-	public static bool ConnectUsingSettings(string gameVersion)
-	{
+	public static bool ConnectUsingSettings(string gameVersion) {
 		player = new PhotonPlayer { ID = ++PhotonServer.sLastId };
 		connectedAndReady = insideLobby = true;
 		Callback("OnJoinedLobby");
 		return true;
 	}
 
-	public static void Disconnect()
-	{
+	public static void Disconnect() {
 		if (room != null) room.players.Remove(player);
 		if (room != null && room.players.Count == 0) PhotonServer.rooms.Remove(room);
 		else if (room != null && room.masterClientId == player.ID) room.masterClientId = room.players[0].ID;
@@ -133,15 +114,13 @@ public static class PhotonNetwork
 		connectedAndReady = insideLobby = false;
 	}
 
-	public static bool CreateRoom(string roomName, RoomOptions roomOptions)
-	{
+	public static bool CreateRoom(string roomName, RoomOptions roomOptions) {
 		if (!insideLobby) return false;
 		Join(PhotonServer.CreateRoom(roomOptions));
 		return true;
 	}
 
-	public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers)
-	{
+	public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers) {
 		if (!insideLobby) return false;
 		var found = PhotonServer.rooms.FirstOrDefault(r => r.players.Count < r.options.maxPlayers
 			&& (expectedMaxPlayers == 0 || r.options.maxPlayers == expectedMaxPlayers)
@@ -151,16 +130,14 @@ public static class PhotonNetwork
 		return true;
 	}
 
-	static void Join(Room target)
-	{
+	static void Join(Room target) {
 		target.Add(player);
 		room = target;
 		insideLobby = false;
 		Callback("OnJoinedRoom");
 	}
 
-	public static bool RaiseEvent(byte eventCode, object eventContent, bool sendReliable, RaiseEventOptions options)
-	{
+	public static bool RaiseEvent(byte eventCode, object eventContent, bool sendReliable, RaiseEventOptions options) {
 		if (!inRoom) return false;
 		foreach (var p in room.players.OfType<RemotePlayer>())
 			if (options == null || options.TargetActors == null || options.TargetActors.Contains(p.ID)) p.received.Add(eventContent);

@@ -2,10 +2,8 @@
 // the members that src/ and host/ call. Rotations are about z, as a 2D game's are.
 using System;
 
-namespace UnityEngine
-{
-	public struct Vector2
-	{
+namespace UnityEngine {
+	public struct Vector2 {
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
@@ -13,8 +11,7 @@ namespace UnityEngine
 		public override string ToString() => string.Format("({0:F1}, {1:F1})", x, y);
 	}
 
-	public struct Vector3
-	{
+	public struct Vector3 {
 		public float x, y, z;
 		public Vector3(float x, float y, float z = 0f) { this.x = x; this.y = y; this.z = z; }
 
@@ -40,19 +37,16 @@ namespace UnityEngine
 		public override string ToString() => string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z);
 	}
 
-	public struct Vector4
-	{
+	public struct Vector4 {
 		public float x, y, z, w;
 	}
 
-	public struct Quaternion
-	{
+	public struct Quaternion {
 		public float x, y, z, w;
 		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 		public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
-		public static Quaternion Euler(float x, float y, float z)
-		{
+		public static Quaternion Euler(float x, float y, float z) {
 			float half = z * Mathf.Deg2Rad / 2f;
 			return new Quaternion(0f, 0f, Mathf.Sin(half), Mathf.Cos(half));
 		}
@@ -60,28 +54,22 @@ namespace UnityEngine
 		public float angle => 2f * Mathf.Atan2(z, w) * Mathf.Rad2Deg;
 		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
-		public static Quaternion operator *(Quaternion a, Quaternion b)
-		{
-			return Euler(0f, 0f, a.angle + b.angle);
-		}
+		public static Quaternion operator *(Quaternion a, Quaternion b) => Euler(0f, 0f, a.angle + b.angle);
 
-		public static Vector3 operator *(Quaternion q, Vector3 v)
-		{
+		public static Vector3 operator *(Quaternion q, Vector3 v) {
 			float rad = q.angle * Mathf.Deg2Rad, cos = Mathf.Cos(rad), sin = Mathf.Sin(rad);
 			return new Vector3(v.x * cos - v.y * sin, v.x * sin + v.y * cos, v.z);
 		}
 	}
 
-	public struct Matrix4x4
-	{
+	public struct Matrix4x4 {
 		Quaternion mRotation;
 		Vector3 mScale;
 		public Matrix4x4(Quaternion rotation, Vector3 scale) { mRotation = rotation; mScale = scale; }
 		public Vector3 MultiplyVector(Vector3 v) => mRotation * Vector3.Scale(mScale, v);
 	}
 
-	public struct Rect
-	{
+	public struct Rect {
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 		public float xMin => x;
@@ -91,34 +79,29 @@ namespace UnityEngine
 		public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
 	}
 
-	public struct Bounds
-	{
+	public struct Bounds {
 		public Vector3 center, size;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
 	}
 
-	public struct Ray
-	{
+	public struct Ray {
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 	}
 
-	public struct RaycastHit
-	{
+	public struct RaycastHit {
 		public Vector3 point;
 		public float distance;
 		public Collider collider;
 	}
 
-	public struct Color
-	{
+	public struct Color {
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color white => new Color(1f, 1f, 1f);
 	}
 
-	public static class Mathf
-	{
+	public static class Mathf {
 		public const float Deg2Rad = (float)(Math.PI / 180.0);
 		public const float Rad2Deg = (float)(180.0 / Math.PI);
 		public static float Sin(float f) => (float)Math.Sin(f);
@@ -130,6 +113,5 @@ namespace UnityEngine
 		public static float Max(float a, float b) => Math.Max(a, b);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static int Clamp(int value, int min, int max) => Math.Max(min, Math.Min(max, value));
-		public static float Clamp(float value, float min, float max) => Math.Max(min, Math.Min(max, value));
 	}
 }

@@ -6,21 +6,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
-namespace UnityEngine
-{
-	public class Object
-	{
+namespace UnityEngine {
+	public class Object {
 		internal bool mDestroyed;
-		string mName = "";
-
-		public virtual string name { get { return mName; } set { mName = value; } }
+		public virtual string name { get; set; }
 
 		static bool IsNull(Object o) => (object)o == null || o.mDestroyed;
 		public static bool operator ==(Object a, Object b) => ReferenceEquals(a, b) || (IsNull(a) && IsNull(b));
 		public static bool operator !=(Object a, Object b) => !(a == b);
 
-		public static T FindObjectOfType<T>() where T : Object
-		{
+		public static T FindObjectOfType<T>() where T : Object {
 			foreach (var g in GameObject.sObjects.ToArray())
 				if (g.activeInHierarchy)
 					foreach (var c in g.mComponents)
@@ -28,14 +23,12 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static Object Instantiate(Object original)
-		{
+		public static Object Instantiate(Object original) {
 			var source = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<Object, Object>();
 			GameObject copy;
 			Engine.sSuspend++;
-			try
-			{
+			try {
 				copy = Clone(source, map, null);
 				foreach (var pair in map)
 					if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
@@ -47,8 +40,7 @@ namespace UnityEngine
 			return map[original];
 		}
 
-		static GameObject Clone(GameObject source, Dictionary<Object, Object> map, Transform parent)
-		{
+		static GameObject Clone(GameObject source, Dictionary<Object, Object> map, Transform parent) {
 			var copy = new GameObject(source.name) { layer = source.layer, tag = source.tag };
 			copy.mActiveSelf = source.mActiveSelf;
 			map[source] = copy;
@@ -57,8 +49,7 @@ namespace UnityEngine
 			copy.transform.localPosition = source.transform.localPosition;
 			copy.transform.localRotation = source.transform.localRotation;
 			copy.transform.localScale = source.transform.localScale;
-			foreach (var c in source.mComponents)
-			{
+			foreach (var c in source.mComponents) {
 				if (c is Transform) continue;
 				var n = (Component)Activator.CreateInstance(c.GetType());
 				n.mEnabled = c.mEnabled;
@@ -69,24 +60,20 @@ namespace UnityEngine
 			return copy;
 		}
 
-		static void CopyFields(Component source, Component target, Dictionary<Object, Object> map)
-		{
+		static void CopyFields(Component source, Component target, Dictionary<Object, Object> map) {
 			for (var t = source.GetType(); t != typeof(Component); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 					if (!f.IsInitOnly && ((f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField))))
 						f.SetValue(target, f.GetValue(source) is Object o && map.TryGetValue(o, out var copy) ? copy : f.GetValue(source));
 		}
 
-		public static void Destroy(Object obj, float delay = 0f)
-		{
+		public static void Destroy(Object obj, float delay = 0f) {
 			if ((object)obj != null) Engine.sDestroyQueue.Add(Tuple.Create(obj, Time.time + delay));
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
+		public static void DestroyImmediate(Object obj) {
 			if (IsNull(obj)) return;
-			if (obj is GameObject g)
-			{
+			if (obj is GameObject g) {
 				foreach (var child in g.transform.mChildren.ToArray()) DestroyImmediate(child.gameObject);
 				foreach (var c in g.mComponents.ToArray()) if (!(c is Transform)) DestroyImmediate(c);
 				g.transform.SetParent(null);
@@ -94,10 +81,8 @@ namespace UnityEngine
 				g.mDestroyed = true;
 				GameObject.sObjects.Remove(g);
 			}
-			else if (obj is Component c)
-			{
-				if (c is MonoBehaviour b)
-				{
+			else if (obj is Component c) {
+				if (c is MonoBehaviour b) {
 					if (b.mOn) { b.mOn = false; b.Call("OnDisable"); }
 					if (b.mAwoken) b.Call("OnDestroy");
 				}
@@ -110,8 +95,7 @@ namespace UnityEngine
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
-	public class GameObject : Object
-	{
+	public class GameObject : Object {
 		internal static List<GameObject> sObjects = new List<GameObject>();
 		internal List<Component> mComponents = new List<Component>();
 		internal bool mActiveSelf = true;
@@ -121,90 +105,72 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public Transform transform { get; private set; }
 
-		public GameObject(string name = "New Game Object")
-		{
+		public GameObject(string name = "New Game Object") {
 			this.name = name;
 			sObjects.Add(this);
 			transform = new Transform();
 			Attach(transform);
 		}
 
-		public static GameObject CreatePrefab(string name)
-		{
-			return new GameObject(name) { mIsPrefab = true };
-		}
+		public static GameObject CreatePrefab(string name) => new GameObject(name) { mIsPrefab = true };
 
 		public bool activeSelf => mActiveSelf;
 
-		public bool activeInHierarchy
-		{
-			get
-			{
+		public bool activeInHierarchy {
+			get {
 				if (!mActiveSelf || mDestroyed) return false;
 				return transform.parent == null ? !mIsPrefab : transform.parent.gameObject.activeInHierarchy;
 			}
 		}
 
-		public void SetActive(bool value)
-		{
+		public void SetActive(bool value) {
 			if (value == mActiveSelf) return;
 			mActiveSelf = value;
 			RefreshTree();
 		}
 
-		internal void Attach(Component c)
-		{
+		internal void Attach(Component c) {
 			c.gameObject = this;
 			mComponents.Add(c);
 		}
 
-		internal void RefreshTree()
-		{
+		internal void RefreshTree() {
 			foreach (var c in mComponents.ToArray()) c.Refresh();
 			foreach (var child in transform.mChildren.ToArray()) child.gameObject.RefreshTree();
 		}
 
-		public T AddComponent<T>() where T : Component, new()
-		{
+		public T AddComponent<T>() where T : Component, new() {
 			var c = new T();
 			Attach(c);
 			c.Refresh();
 			return c;
 		}
 
-		public T GetComponent<T>() where T : class
-		{
+		public T GetComponent<T>() where T : class {
 			foreach (var c in mComponents) if (c is T t) return t;
 			return null;
 		}
 
-		public T GetComponentInChildren<T>() where T : class
-		{
+		public T GetComponentInChildren<T>() where T : class {
 			var all = GetComponentsInChildren<T>();
 			return all.Length > 0 ? all[0] : null;
 		}
 
-		public T[] GetComponentsInChildren<T>() where T : class
-		{
+		public T[] GetComponentsInChildren<T>() where T : class {
 			var found = new List<T>();
 			Collect(found);
 			return found.ToArray();
 		}
 
-		void Collect<T>(List<T> found) where T : class
-		{
+		void Collect<T>(List<T> found) where T : class {
 			if (!activeInHierarchy) return;
 			foreach (var c in mComponents) if (c is T t) found.Add(t);
 			foreach (var child in transform.mChildren) child.gameObject.Collect(found);
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
+		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
 			if (!activeInHierarchy) return;
 			bool received = false;
 			foreach (var c in mComponents.ToArray())
@@ -214,18 +180,15 @@ namespace UnityEngine
 		}
 	}
 
-	public class Component : Object
-	{
+	public class Component : Object {
 		internal bool mEnabled = true;
 
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
-		public bool enabled
-		{
+		public bool enabled {
 			get { return mEnabled; }
 			set { mEnabled = value; Refresh(); }
 		}
@@ -241,17 +204,14 @@ namespace UnityEngine
 
 	public class Behaviour : Component { }
 
-	public class MonoBehaviour : Behaviour
-	{
+	public class MonoBehaviour : Behaviour {
 		static Dictionary<Tuple<Type, string>, MethodInfo> sMethods = new Dictionary<Tuple<Type, string>, MethodInfo>();
 		internal bool mAwoken, mOn, mStarted;
 
-		internal override void Refresh()
-		{
+		internal override void Refresh() {
 			if (Engine.sSuspend > 0 || mDestroyed) return;
 			bool active = gameObject.activeInHierarchy;
-			if (active && !mAwoken)
-			{
+			if (active && !mAwoken) {
 				mAwoken = true;
 				Call("Awake");
 			}
@@ -261,11 +221,9 @@ namespace UnityEngine
 			Call(on ? "OnEnable" : "OnDisable");
 		}
 
-		internal bool Call(string methodName, object value = null)
-		{
+		internal bool Call(string methodName, object value = null) {
 			var key = Tuple.Create(GetType(), methodName);
-			if (!sMethods.TryGetValue(key, out var method))
-			{
+			if (!sMethods.TryGetValue(key, out var method)) {
 				for (var t = GetType(); method == null && t != typeof(MonoBehaviour); t = t.BaseType)
 					method = t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 						.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length <= 1);
@@ -277,46 +235,30 @@ namespace UnityEngine
 			return true;
 		}
 
-		public Coroutine StartCoroutine(IEnumerator routine)
-		{
+		public Coroutine StartCoroutine(IEnumerator routine) {
 			var c = new Coroutine { owner = this, routine = routine };
 			Engine.sCoroutines.Add(c);
 			c.Advance();
 			return c;
 		}
 
-		public void Invoke(string methodName, float time)
-		{
-			Engine.sInvokes.Add(Tuple.Create(this, methodName, Time.time + time));
-		}
+		public void Invoke(string methodName, float time) => Engine.sInvokes.Add(Tuple.Create(this, methodName, Time.time + time));
 
-		public bool IsInvoking()
-		{
-			return Engine.sInvokes.Any(i => i.Item1 == this);
-		}
+		public bool IsInvoking() => Engine.sInvokes.Any(i => i.Item1 == this);
 
-		public void CancelInvoke()
-		{
-			Engine.sInvokes.RemoveAll(i => i.Item1 == this);
-		}
+		public void CancelInvoke() => Engine.sInvokes.RemoveAll(i => i.Item1 == this);
 
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
+		public static void print(object message) => Debug.Log(message);
 	}
 
-	public class Coroutine
-	{
+	public class Coroutine {
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
 		internal float wakeTime;
 		internal int wakeFrame;
 
-		internal void Advance()
-		{
-			if (!routine.MoveNext())
-			{
+		internal void Advance() {
+			if (!routine.MoveNext()) {
 				Engine.sCoroutines.Remove(this);
 				return;
 			}
@@ -325,8 +267,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class WaitForSeconds
-	{
+	public class WaitForSeconds {
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
@@ -335,8 +276,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public class RequireComponent : Attribute
-	{
+	public class RequireComponent : Attribute {
 		public RequireComponent(Type type, Type type2 = null) { }
 	}
 }
