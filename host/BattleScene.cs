@@ -2,10 +2,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-/// <summary>
-/// Builds in code what the Battle scene and its prefabs would hold. The UI is seen by a camera of
-/// its own, one unit to the pixel; the HUD's buttons are at the screen points below.
-/// </summary>
+// Builds in code what the Battle scene and its prefabs would hold; the UI camera shows a pixel a unit.
 public class BattleScene {
 	public static readonly Vector3 LeftButton = new Vector3(118, 100), RightButton = new Vector3(268, 100), CancelButton = new Vector3(1068, 580);
 	public GameObject resultRoot, endingRoot, cautionLeft, cautionRight, eye, field;

@@ -10,14 +10,12 @@ Locator.SharedInstance.ActivateController<BattleController>(new BattleParameter(
 string line;
 while ((line = Console.ReadLine()) != null) {
 	var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+	int frames = 0;
 	if (words.Length == 0) continue;
-	int frames = 1;
 	if (words[0] == "mouse") {
 		Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2]));
 		if (words.Length > 3) Input.SetMouseButton(words[3] == "down");
-		continue;
-	}
-	if (!int.TryParse(words[0], out frames)) {
+	} else if (!int.TryParse(words[0], out frames)) {
 		Input.PressKey(Enum.Parse<KeyCode>(words[0], true));
 		frames = 1;
 	}
@@ -31,10 +29,9 @@ while ((line = Console.ReadLine()) != null) {
 				+ $"player {(player == null ? "-" : player.transform.position.x.ToString("F1"))} camera {Camera.main.transform.position.x:F1} fever {(player == null ? 0 : player.FeverTime):F1} drops {battle.dropCount}");
 		}
 		var shown = scene.resultRoot.activeSelf ? scene.result : scene.endingRoot.activeSelf ? scene.ending : null;
-		if (shown != null) {
-			var p = shown.Parameter;
-			Console.WriteLine($"{(shown == scene.ending ? "ending" : "result")}: stage {p.Stage.Id} score {p.Score} waves {p.WaveCount} drops {p.DropCount} camera {p.CameraPosition}");
-			return;
-		}
+		var p = shown?.Parameter;
+		if (p == null) continue;
+		Console.WriteLine($"{(shown == scene.ending ? "ending" : "result")}: stage {p.Stage.Id} score {p.Score} waves {p.WaveCount} drops {p.DropCount} camera {p.CameraPosition}");
+		return;
 	}
 }

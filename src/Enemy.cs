@@ -15,7 +15,6 @@ public class Enemy : MonoBehaviour
 	[HideInInspector]
 	public ItemType? item;
 
-	// The type's hp times the stage's boost.
 	public int HP {
 		get { return (int)(hp * Battle.Instance.Stage.EnemyHPBoost); }
 	}
@@ -30,10 +29,7 @@ public class Enemy : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// A shot of this client's adds its attack to the damage. At its hp the enemy drops its item and
-	/// goes, and this client scores.
-	/// </summary>
+	// A shot of this client's adds its attack; at its hp the enemy drops its item and goes, and this client scores.
 	private void OnTriggerEnter(Collider col)
 	{
 		Shot shot = col.GetComponent<Shot>();

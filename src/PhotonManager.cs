@@ -82,7 +82,6 @@ public class PhotonManager : MonoBehaviour
 		IsError = true;
 	}
 
-	// Sends {(int)command, args...} to the other players.
 	public void serveRPC(SyncCommand command, params object[] args)
 	{
 		object[] content = new object[args.Length + 1];
@@ -96,7 +95,6 @@ public class PhotonManager : MonoBehaviour
 		PhotonNetwork.RaiseEvent(0, content, true, new RaiseEventOptions() { TargetActors = new int[] { player.ID } });
 	}
 
-	// The next content received, or null.
 	public object[] receiveRPC()
 	{
 		return mReceived.Count > 0 ? mReceived.Dequeue() : null;

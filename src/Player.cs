@@ -13,7 +13,6 @@ public class Player : MonoBehaviour
 	private float mTimeCount;
 	private PlayerState mSentState;
 
-	// Seconds of fever left, counting down.
 	public float FeverTime { get; set; }
 
 	public int ID()

@@ -93,7 +93,6 @@ public class UnitManager : MonoBehaviour
 		return mPlayers.TryGetValue(id, out player) && player != null ? player.gameObject : null;
 	}
 
-	// Moves a remote player's avatar, creating it when it is new.
 	public void ModifyPlayerState(int id, Vector3 position, Vector3 velocity)
 	{
 		if (FindPlayer(id) == null) {
@@ -201,7 +200,6 @@ public class UnitManager : MonoBehaviour
 		DestroyUnit<Item>(id, sync, SyncCommand.DestroyItem);
 	}
 
-	// An effect plays for a second.
 	public void CreateEffect(EffectType type, Vector3 position, bool sync)
 	{
 		Destroy(Spawn(effectPrefabs[(int)type], position, unitRoot), 1f);
@@ -218,7 +216,6 @@ public class UnitManager : MonoBehaviour
 		}
 	}
 
-	// The enemy nearest the ray, within that distance of it; null when there is none.
 	public Enemy FindNearestEnemy(Ray ray, float distance)
 	{
 		Enemy nearest = null;

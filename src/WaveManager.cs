@@ -24,10 +24,7 @@ public class WaveManager : MonoBehaviour
 		mBeginWave = wave;
 	}
 
-	/// <summary>
-	/// On the master: when the field has no enemies and none waiting, advances the wave and pushes
-	/// its enemies, sending them to the others. Keeps the room's "enemyCount" up to date.
-	/// </summary>
+	// On the master: when no enemy is left or waiting, the next wave's are pushed and sent to the others.
 	private void Update()
 	{
 		if (!PhotonNetwork.isMasterClient || !Battle.Instance.doneStart) {

@@ -17,14 +17,12 @@ public class Weapon : MonoBehaviour
 		public int burst = 1;
 		// Aims at the nearest enemy within this distance of the line straight up; 0 is off.
 		public float autoAim;
-		// Degrees the angle tilts against the attacker's horizontal move.
 		public float angleByAttakerMove;
 		public bool followAttacker;
 		public bool requireDistanceToTarget;
 		// From the attacker, for the right hand; the left hand mirrors it.
 		public Vector3 position;
 		public float angle = 90f;
-		// Each bullet turns by up to this many degrees either way.
 		public float spread;
 		public float velocity = 10f;
 		public float attack = 1f;

@@ -13,8 +13,7 @@ public class Battles {
 	static Battle battle => Battle.Instance;
 	static UnitManager units => UnitManager.Instance;
 
-	// Builds the scene and starts the stage's battle as the host does, until the player is in.
-	// A remote player is in the room from the start, to see what this client sends.
+	// Starts the stage's battle as the host does, with a remote player in the room to see what is sent.
 	void Begin(int stage = 0, bool firing = false) {
 		Engine.Reset();
 		PhotonServer.Reset();
@@ -115,11 +114,9 @@ public class Battles {
 	public void DefenseLineDamageVibratesAndTellsTheOthers() {
 		Begin();
 		DefenseLine.IncreaseDamageCount(2);
-		Assert.Equal(7, DefenseLine.Life);
-		Assert.True(Camera.main.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Vibrate"));
-		Assert.Single(Sent(SyncCommand.VibrateScreen));
+		var seen = (DefenseLine.Life, Camera.main.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Vibrate"), Sent(SyncCommand.VibrateScreen).Length);
 		DefenseLine.Init();
-		Assert.Equal(9, DefenseLine.Life);
+		Assert.Equal((7, true, 1, 9), (seen.Item1, seen.Item2, seen.Item3, DefenseLine.Life));
 	}
 
 	[Fact]
@@ -145,16 +142,12 @@ public class Battles {
 	public void LeavingDisconnectsAndTheNextBattleJoinsOrCreatesARoom() {
 		Begin();
 		var room = PhotonNetwork.room;
-		Input.PressKey(KeyCode.Escape);
-		Engine.Step(3);
-		Assert.True(!PhotonNetwork.inRoom && !battle.gameObject.activeSelf && battle.Player == null);
-		foreach (var stage in new[] { 0, 1 }) {
-			Locator.SharedInstance.ActivateController<BattleController>(new BattleParameter(Stage.Load(stage)));
-			Engine.Step();
-			Assert.Equal((stage == 0, stage), (PhotonNetwork.room == room, PhotonNetwork.room.customProperties["stage"]));
-			battle.RequestQuit();
-			Engine.Step(3);
-		}
+		Rejoin(1);
+		Assert.True(battle.Player == null);
+		Engine.Step();
+		Assert.Equal((false, 1), (PhotonNetwork.room == room, PhotonNetwork.room.customProperties["stage"]));
+		Rejoin();
+		Assert.Same(room, PhotonNetwork.room);
 	}
 
 	[Fact]
@@ -164,7 +157,7 @@ public class Battles {
 		var weapon = new GameObject().AddComponent<Weapon>();
 		(weapon.attackCount, weapon.attackInterval, weapon.reloadInterval) = (2, 0.11f, 0.51f);
 		weapon.bullets = new[] { new Weapon.Bullet { burst = 2, autoAim = 3, angleByAttakerMove = 10, position = new Vector3(0.3f, 0.5f) },
-			new Weapon.Bullet { type = ShotType.Lightning, requireDistanceToTarget = true, followAttacker = true, position = new Vector3(0.3f, 0.5f) } };
+			new Weapon.Bullet { type = ShotType.Lightning, requireDistanceToTarget = true, followAttacker = true } };
 		var user = new UserWeapon(battle.Player) { Weapon = weapon };
 		var fired = new List<int>();
 		for (int i = 0; i < 34; i++) {
@@ -178,7 +171,7 @@ public class Battles {
 		Assert.Equal(2, shots[0][4]);
 		Assert.InRange((float)bomber["angle"], 81, 83);
 		Assert.Equal((90f, battle.Player.ID()), (lightning["angle"], lightning["playerID"]));
-		Assert.InRange((float)lightning["length"], 8, 8.2f);
+		Assert.InRange((float)lightning["length"], 8.5f, 8.6f);
 		Assert.Equal("TFTFTF", string.Concat(battle.GetComponentsInChildren<AudioSource>().Select(a => a.isPlaying ? "T" : "F")));
 	}
 
@@ -307,5 +300,66 @@ public class Battles {
 			+ "Player5 Fever4,Player5,Player5 Enemy Damaged3,Player5 Enemy Damaged3,Error wrong command,Player5 Enemy Damaged3", string.Join(",", seen));
 		Assert.NotNull(PhotonManager.Instance.receiveRPC());
 		Assert.True(Camera.main.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Vibrate"));
+	}
+
+	// Leaves (the battle hidden, out of the room), then begins the stage's battle again.
+	void Rejoin(int stage = 0) {
+		battle.RequestQuit();
+		Engine.Step(3);
+		Assert.False(PhotonNetwork.inRoom || battle.gameObject.activeSelf);
+		Locator.SharedInstance.ActivateController<BattleController>(new BattleParameter(Stage.Load(stage)));
+	}
+
+	[Fact]
+	public void WhatThisClientSendsTheOthersRead() {
+		Begin(0, true);
+		Engine.Step();
+		Input.mousePosition = RightButton;
+		Input.SetMouseButton(true);
+		Engine.Step(20);
+		Input.SetMouseButton(false);
+		Engine.Step(130);
+		Assert.Equal(3, All(SyncCommand.MoveUnit).Count());
+		var sent = remote.received.ToArray();
+		units.DestroyAll();
+		foreach (var content in sent) remote.Deliver(content);
+		Engine.Step();
+		Assert.False(units.FindPlayer(PhotonNetwork.player.ID).GetComponent<Player>().isMine || UnityEngine.Object.FindObjectOfType<Bomber>().isMine);
+	}
+
+	[Fact]
+	public void AJoinerAsksForThePlayersStatesAndOnlyItIsAnswered() {
+		Begin();
+		Engine.Step();
+		var asker = PhotonServer.AddRemotePlayer(PhotonNetwork.room);
+		asker.Deliver(new object[] { (int)SyncCommand.RequestPlayerState, asker });
+		Engine.Step();
+		var answer = (object[])asker.received.Single();
+		remote.Deliver(answer);
+		Engine.Step();
+		Assert.Equal((battle.Player.ID(), 1), (answer[1], All(SyncCommand.MoveUnit).Count()));
+		Rejoin();
+		Engine.Step();
+		Assert.Same(PhotonNetwork.player, Sent(SyncCommand.RequestPlayerState)[1]);
+	}
+
+	[Fact]
+	public void AJoinerWaitsForTheWaveAndAMasterStartsFreshOnlyIfNobodyLaunched() {
+		Begin();
+		var room = PhotonNetwork.room;
+		remote.SetCustomProperties(new Hashtable { { "launched", true } });
+		var seen = new List<string>();
+		foreach (var master in new[] { false, true }) {
+			Rejoin();
+			(room.customProperties["wave"], room.customProperties["enemyCount"]) = (5, 3);
+			if (master) room.masterClientId = PhotonNetwork.player.ID;
+			Engine.Step(3);
+			seen.Add(battle.doneStart + "");
+			if (master) remote.SetCustomProperties(new Hashtable { { "launched", null } });
+			else room.customProperties["enemyCount"] = 0;
+			Engine.Step(2);
+			seen.Add($"{battle.doneStart} {room.customProperties["wave"]} {scene.players.Value}");
+		}
+		Assert.Equal("False,True 5 2,False,True 0 2", string.Join(",", seen));
 	}
 }

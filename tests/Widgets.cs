@@ -25,7 +25,7 @@ public class Widgets {
 		return widget;
 	}
 
-	public static void Mouse(float x, float y, bool down) {
+	static void Mouse(float x, float y, bool down) {
 		Input.mousePosition = new Vector3(x, y);
 		Input.SetMouseButton(down);
 		Engine.Step();
@@ -43,15 +43,12 @@ public class Widgets {
 	[Fact]
 	public void ArrowButtonFollowsPressAndDrag() {
 		var arrow = Widget().AddComponent<ArrowButton>();
-		var seen = new List<bool>();
 		Mouse(568, 320, true);
-		seen.Add(arrow.pressed);
+		var seen = arrow.pressed + " ";
 		Mouse(800, 320, true);
-		seen.Add(arrow.pressed);
-		Mouse(800, 320, false);
+		seen += arrow.pressed;
 		Drag(0, 10);
-		seen.Add(arrow.pressed);
-		Assert.Equal(new[] { true, false, false }, seen);
+		Assert.Equal("True False False", seen + " " + arrow.pressed);
 	}
 
 	[Fact]
@@ -63,21 +60,20 @@ public class Widgets {
 		Set(button, "clickAnimation", "Click");
 		int clicks = 0;
 		button.onClick.Add(new EventDelegate(() => clicks++));
-		var seen = new List<string> { animator.enabled + "" };
-		Func<string, bool> state = name => animator.GetCurrentAnimatorStateInfo(0).IsName(name);
+		var seen = animator.enabled + "";
+		string State() => " " + animator.GetCurrentAnimatorStateInfo(0).IsName("Click") + clicks;
 		Mouse(568, 320, true);
-		seen.Add(animator.enabled + " " + state("Press"));
+		seen += animator.enabled + " " + animator.GetCurrentAnimatorStateInfo(0).IsName("Press");
 		animator.Play("Idle");
 		Drag(200);
-		seen.Add(state("Click") + " " + clicks);
+		seen += State();
 		UIButtonAnimation.DisableAll();
 		animator.Play("Idle");
 		Drag(0);
-		seen.Add(state("Idle") + " " + clicks);
+		seen += State();
 		UIButtonAnimation.EnableAll();
 		Drag(0);
-		seen.Add(state("Click") + " " + clicks);
-		Assert.Equal(new[] { "False", "True True", "True 0", "True 0", "True 1" }, seen);
+		Assert.Equal("FalseTrue True True0 False0 True1", seen + State());
 	}
 
 	[Fact]

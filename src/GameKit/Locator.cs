@@ -8,10 +8,7 @@ namespace GameKit
 
 		public static readonly Locator SharedInstance = new Locator();
 
-		/// <summary>
-		/// Finds the T in the scene and asks it to appear with the parameter. Once it completes with
-		/// true it becomes current: the old one disappears, T appears, then the old one did disappear.
-		/// </summary>
+		// Asks the T in the scene to appear; once it completes with true, it replaces the current one.
 		public void ActivateController<T>(object parameter) where T : SceneController
 		{
 			T next = Object.FindObjectOfType<T>();

@@ -46,7 +46,6 @@ public class UISpriteData {
 
 public class UIAtlas : MonoBehaviour {
 	public List<UISpriteData> spriteList = new List<UISpriteData>();
-	public UISpriteData GetSprite(string name) => spriteList.Find(s => s.name == name);
 }
 
 public class UISprite : UIWidget {
@@ -54,7 +53,7 @@ public class UISprite : UIWidget {
 	public string spriteName;
 
 	public override void MakePixelPerfect() {
-		var data = atlas == null ? null : atlas.GetSprite(spriteName);
+		var data = atlas == null ? null : atlas.spriteList.Find(s => s.name == spriteName);
 		if (data != null) SetDimensions(data.width, data.height);
 	}
 }

@@ -64,16 +64,10 @@ public static class PhotonServer {
 	public static List<Room> rooms = new List<Room>();
 	internal static int sLastId;
 
-	public static Room CreateRoom(RoomOptions options) {
-		var room = new Room { options = options };
-		rooms.Add(room);
-		return room;
-	}
-
-	public static RemotePlayer AddRemotePlayer(Room room, bool master = false) {
+	// A player of the room that is not this client; the room's masterClientId can name it.
+	public static RemotePlayer AddRemotePlayer(Room room) {
 		var player = new RemotePlayer { ID = ++sLastId, room = room };
 		room.Add(player);
-		if (master) room.masterClientId = player.ID;
 		return player;
 	}
 
@@ -116,7 +110,8 @@ public static class PhotonNetwork {
 
 	public static bool CreateRoom(string roomName, RoomOptions roomOptions) {
 		if (!insideLobby) return false;
-		Join(PhotonServer.CreateRoom(roomOptions));
+		PhotonServer.rooms.Add(new Room { options = roomOptions });
+		Join(PhotonServer.rooms.Last());
 		return true;
 	}
 

@@ -66,8 +66,6 @@ namespace UnityEngine {
 			sInvokes.Clear();
 			sVisible.Clear();
 			Time.frameCount = 0;
-			Input.EndFrame();
-			Input.mousePosition = Vector3.zero;
 			Input.SetMouseButton(false);
 			Input.EndFrame();
 			Resources.sLoaded.Clear();

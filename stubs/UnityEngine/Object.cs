@@ -26,16 +26,13 @@ namespace UnityEngine {
 		public static Object Instantiate(Object original) {
 			var source = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<Object, Object>();
-			GameObject copy;
 			Engine.sSuspend++;
-			try {
-				copy = Clone(source, map, null);
-				foreach (var pair in map)
-					if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
-				copy.transform.localPosition = source.transform.position;
-				copy.transform.localRotation = source.transform.rotation;
-			}
-			finally { Engine.sSuspend--; }
+			var copy = Clone(source, map, null);
+			foreach (var pair in map)
+				if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
+			copy.transform.localPosition = source.transform.position;
+			copy.transform.localRotation = source.transform.rotation;
+			Engine.sSuspend--;
 			copy.RefreshTree();
 			return map[original];
 		}
