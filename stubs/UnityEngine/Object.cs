@@ -15,13 +15,7 @@ namespace UnityEngine {
 		public static bool operator ==(Object a, Object b) => ReferenceEquals(a, b) || (IsNull(a) && IsNull(b));
 		public static bool operator !=(Object a, Object b) => !(a == b);
 
-		public static T FindObjectOfType<T>() where T : Object {
-			foreach (var g in GameObject.sObjects.ToArray())
-				if (g.activeInHierarchy)
-					foreach (var c in g.mComponents)
-						if (c is T t) return t;
-			return null;
-		}
+		public static T FindObjectOfType<T>() where T : Object => Engine.Components<Component>(false).OfType<T>().FirstOrDefault();
 
 		public static Object Instantiate(Object original) {
 			var source = original as GameObject ?? ((Component)original).gameObject;
