@@ -12,15 +12,20 @@ public class UIDisable : MonoBehaviour
 	private void OnEnable(){
 		Collider[] colliders = this.GetComponentsInChildren<Collider>();
 		foreach(var collider in colliders){
-			collider.enabled = false;
-			mColliders.Add(collider);
+			if(collider.enabled){
+				collider.enabled = false;
+				mColliders.Add(collider);
+			}
 		}
 	}
 
 	private void OnDisable(){
 		foreach(var collider in mColliders){
-			collider.enabled = true;
+			if(collider != null){
+				collider.enabled = true;
+			}
 		}
+		mColliders.Clear();
 	}
 
 	public static bool IsDisable(GameObject gameObject){
@@ -29,8 +34,7 @@ public class UIDisable : MonoBehaviour
 
 	public static void EnableUI(GameObject gameObject){
 		if(IsDisable(gameObject)){
-			// Destroy is deferred, so IsDisable stays true until the end of the frame.
-			GameObject.Destroy(gameObject.GetComponent<UIDisable>());
+			GameObject.DestroyImmediate(gameObject.GetComponent<UIDisable>());
 		}
 	}
 

@@ -21,7 +21,7 @@ public class UISpriteArray : MonoBehaviour
 		UpdateData();
 	}
 
-	private void OnValidaion(){
+	private void OnValidate(){
 		UpdateData();
 	}
 	/// <summary>

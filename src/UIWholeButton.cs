@@ -9,7 +9,7 @@ using QuailLib;
 public class UIWholeButton : MonoBehaviour {
 
 	public List<EventDelegate> onClick = new List<EventDelegate>();
-	private bool isActive = true;
+	private bool isActive = false;
 
 	private void OnBecameVisible(){
 		print("OnBecameVisible");

@@ -81,18 +81,26 @@ public class Widgets {
 		var arrow = Widget().AddComponent<ArrowButton>();
 		var root = new GameObject();
 		arrow.transform.parent = root.transform;
+		var other = root.AddComponent<BoxCollider>();
 		var pressed = new List<bool>();
 		Action press = () => { Mouse(568, 320, true); pressed.Add(arrow.pressed); Mouse(568, 320, false); };
 		UIDisable.DisableUI(root);
 		press();
+		root.SetActive(false);
+		other.enabled = false;
+		root.SetActive(true);
 		UIDisable.EnableUI(root);
+		UIDisable.DisableUI(root);
 		Engine.Step();
+		press();
+		UIDisable.EnableUI(root);
 		press();
 		UIDisable.DisableUI(uiCamera);
 		press();
 		UIDisable.EnableUI(uiCamera);
 		press();
-		Assert.Equal(new[] { false, true, false, true }, pressed);
+		Assert.Equal(new[] { false, false, true, false, true }, pressed);
+		Assert.False(other.enabled);
 	}
 
 	[Fact]
