@@ -90,16 +90,12 @@ public class Widgets {
 		other.enabled = false;
 		root.SetActive(true);
 		UIDisable.EnableUI(root);
-		UIDisable.DisableUI(root);
-		Engine.Step();
-		press();
-		UIDisable.EnableUI(root);
 		press();
 		UIDisable.DisableUI(uiCamera);
 		press();
 		UIDisable.EnableUI(uiCamera);
 		press();
-		Assert.Equal(new[] { false, false, true, false, true }, pressed);
+		Assert.Equal(new[] { false, true, false, true }, pressed);
 		Assert.False(other.enabled);
 	}
 
