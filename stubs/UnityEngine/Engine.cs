@@ -13,10 +13,10 @@ namespace UnityEngine {
 		static Dictionary<Renderer, bool> sVisible = new Dictionary<Renderer, bool>();
 
 		public static void Step(int frames = 1) {
-			for (int i = 0; i < frames; i++) Step1();
+			for (int i = 0; i < frames; i++) StepFrame();
 		}
 
-		static void Step1() {
+		static void StepFrame() {
 			Time.frameCount++;
 			foreach (var b in Running()) if (!b.mStarted) { b.mStarted = true; b.Call("Start"); }
 			Send("FixedUpdate");
